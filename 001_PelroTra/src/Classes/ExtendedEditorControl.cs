@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace PelroTra.Classes
+{
+    /// <summary>
+    /// Empty subclass so a platform renderer can target this editor type alone.
+    /// </summary>
+    public class ExtendedEditorControl: Editor
+    {
+        public ExtendedEditorControl()
+        {
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace PelroTra
+{
+    /// <summary>
+    /// Platform code supplies the interstitial ad shown by ShowAd.
+    /// </summary>
+    public interface IAdInterstitial
+    {        
+        void ShowAd();
+    }
+}

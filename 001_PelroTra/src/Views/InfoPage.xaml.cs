@@ -1,0 +1,183 @@
+using PelroTra.Models;
+using Rg.Plugins.Popup.Services;
+using System;
+using System.Linq;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PelroTra.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class InfoPage : Rg.Plugins.Popup.Pages.PopupPage
+    {
+        string Table;
+        string youtubeID;
+        GetPostModel Recipe;
+        public const string image1 = "Bookmark.png";
+        public const string image1H = "Bookmark_H.png";
+        public const string image = "AddBookmark.png";
+        public const string imageH = "AddBookmark_H.png";
+        public InfoPage(GetPostModel recipe, string youtubeId, string table)
+        {
+            Recipe = recipe;
+            youtubeID = youtubeId;
+            Table = table;
+            InitializeComponent();
+            BindUI();
+        }
+
+        void BindUI()
+        {
+            // The button shows the opposite action of the stored flag: a recipe stored with
+            // "Bookmark.png" gets the add image, any other value gets the highlighted image.
+            if (Recipe.isBookmark == image1)
+            {
+                BookmarkBtn.Source = image;
+            }
+            else {
+                BookmarkBtn.Source = imageH;
+            }
+
+            // The tap handler reads the post id back from ClassId with Convert.ToInt32, so this
+            // must stay a plain integer string.
+            BookmarkBtn.ClassId = Recipe.postId.ToString();
+        }
+
+        async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            var current = Connectivity.NetworkAccess;
+            var profiles = Connectivity.ConnectionProfiles;
+            // A Wi-Fi profile is enough to try the browser even when NetworkAccess does not report
+            // Internet.
+            if (current == NetworkAccess.Internet || profiles.Contains(ConnectionProfile.WiFi))
+            {
+                await Browser.OpenAsync("https://www.youtube.com/watch?v=" + youtubeID, BrowserLaunchMode.External);
+            }
+            else
+            {
+                await DisplayAlert("Network Error", "Please check the internet connection", "OK");
+            }
+        }
+
+        void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        {
+            var bm = new BookmarkModel();
+            var img = (Image)sender;
+            int id = Convert.ToInt32(img.ClassId);
+            var imagename = img.Source as FileImageSource;
+            // The tapped image's Source file name is the only record of the current state:
+            // "AddBookmark.png" means not yet saved, so the tap adds; any other name removes.
+            if (Recipe.tableName == "LatestPost")
+            {
+                bm.tableName = Global.LatestName;
+            }
+            if (Recipe.tableName == "PostsByCategory")
+            {
+                bm.tableName = Global.PostByCatName;
+            }
+            bm.recipeId = id;
+            bm.title = Recipe.title;
+            bm.excerpt = Recipe.excerpt;
+            bm.featuredImage = Recipe.featured_Image;
+
+            if (Recipe.tableName == "LatestPost")
+            {
+                // This comparison needs Source to be a FileImageSource; a Source set any other way
+                // leaves imagename null and the tap throws here.
+                if (imagename.File == image)
+                {
+                    BookmarkBtn.Source = imageH;
+                    bm.isBookmark = image1H;
+                    // Each branch writes the same flag to the source table, the shared post table,
+                    // the bookmark table and both in-memory copies; changing one write without the
+                    // others leaves them disagreeing.
+                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, image1H);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, image1H, "LatestPost");
+                    DependencyService.Get<ISQLite>().InsertBookmark(bm);
+                    TostMessage("Added to Bookmark");
+                    var rel = Global.RecipeList.FirstOrDefault(x => x.id == id);
+                    if (rel != null)
+                    {
+                        rel.isBookmark = image1H;
+                    }
+                    Recipe.isBookmark = image1H;
+                }
+                else
+                {
+                    BookmarkBtn.Source = image;
+                    bm.isBookmark = image1;
+                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, image1);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, image1, "LatestPost");
+                    DependencyService.Get<ISQLite>().DeleteBookmark(bm);
+                    TostMessage("Remove from Bookmark");
+                    var rel = Global.RecipeList.FirstOrDefault(x => x.id == id);
+                    if (rel != null)
+                    {
+                        rel.isBookmark = image1;
+                    }
+                    Recipe.isBookmark = image1;
+                }
+            }
+
+            // A tableName other than these two only fills the model and closes the pop-up without
+            // saving anything.
+            if (Recipe.tableName == "PostsByCategory")
+            {
+                if (imagename.File == image)
+                {
+                    BookmarkBtn.Source = imageH;
+                    bm.isBookmark = image1H;
+                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, image1H);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, image1H, "PostsByCategory");
+                    DependencyService.Get<ISQLite>().InsertBookmark(bm);
+                    TostMessage("Added to Bookmark");
+                    var rel = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
+                    if (rel != null)
+                    {
+                        rel.isBookmark = image1H;
+                    }
+                    Recipe.isBookmark = image1H;
+                }
+                else
+                {
+                    BookmarkBtn.Source = image;
+                    bm.isBookmark = image1;
+                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, image1);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, image1, "PostsByCategory");
+                    DependencyService.Get<ISQLite>().DeleteBookmark(bm);
+                    TostMessage("Remove from Bookmark");
+                    var rel = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
+                    if (rel != null)
+                    {
+                        rel.isBookmark = image1;
+                    }
+                    Recipe.isBookmark = image1;
+                }
+            }
+            
+            // The pop-up is popped without awaiting, so the handler returns before the close
+            // animation ends.
+            PopupNavigation.Instance.PopAsync();
+        }
+
+        /// <summary>
+        /// This calls the Android Toast directly and needs the Android assemblies at build time.
+        /// </summary>
+        public static void TostMessage(string message)
+        {
+            Android.Widget.Toast.MakeText(Android.App.Application.Context, message, Android.Widget.ToastLength.Short).Show();
+        }
+
+        /// <summary>
+        /// Returning true keeps the back press from reaching the page underneath; the pop-up is
+        /// only closed when one is on the stack.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.PopAsync();
+            return true;
+        }
+    }
+} 
