@@ -33,22 +33,22 @@ namespace PelroTra.Droid
 
 				switch((Element as AdBanner1).Size)
                 {
-					case AdBanner1.Sizes.Banner:
+					case AdBanner1.Sizes.Standardbanner:
 						adView.AdSize = AdSize.Banner;
 						break;
-					case AdBanner1.Sizes.Large:
+					case AdBanner1.Sizes.LargeBanner:
 						adView.AdSize = AdSize.LargeBanner;
 						break;
-					case AdBanner1.Sizes.Medium:
+					case AdBanner1.Sizes.MediumRectangle:
 						adView.AdSize = AdSize.MediumRectangle;
 						break;
-					case AdBanner1.Sizes.Full:
+					case AdBanner1.Sizes.FullBanner:
 						adView.AdSize = AdSize.FullBanner;
 						break;
-					case AdBanner1.Sizes.Leader:
+					case AdBanner1.Sizes.Leaderboard:
 						adView.AdSize = AdSize.Leaderboard;
 						break;
-					case AdBanner1.Sizes.Smart:
+					case AdBanner1.Sizes.SmartBannerPortrait:
 						adView.AdSize = AdSize.SmartBanner;
 						break;
 

@@ -1,5 +1,4 @@
-using Calverix.Controls;
-using Calverix.Models;
+using PelroTra.Controls;
 using PelroTra.PelrotraApi;
 using PelroTra.Models;
 using Rg.Plugins.Popup.Services;

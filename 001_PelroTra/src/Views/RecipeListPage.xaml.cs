@@ -1,6 +1,5 @@
 using PelroTra.Controls;
 using PelroTra.Models;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
 using System;

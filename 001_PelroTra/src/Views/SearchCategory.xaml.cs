@@ -1,5 +1,4 @@
 using PelroTra.Controls;
-using PelroTra.Data;
 using PelroTra.Models;
 using System;
 using System.Collections.Generic;
