@@ -147,7 +147,7 @@ namespace PelroTra.Models
                 if (current == NetworkAccess.Internet || profiles.Contains(ConnectionProfile.WiFi))
                 {
                     string packageName = AppInfo.PackageName;
-                    Uri uri1 = new Uri("https://play.google.com/store/apps/details?id=" + packageName + "&hl=en");
+                    Uri uri1 = new Uri((Environment.GetEnvironmentVariable("STORE_URL") ?? "https://play.google.com") + "/store/apps/details?id=" + packageName + "&hl=en");
                     using (HttpClient client = new HttpClient())
                     {
                         using (HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, uri1))

@@ -10,7 +10,7 @@ namespace PelroTra.PelrotraApi
 	/// </summary>
 	public class ApiHelper
 	{
-		public string baseUrl = "https://recipes.example";
+		public string baseUrl = System.Environment.GetEnvironmentVariable("RECIPES_API_URL") ?? "https://recipes.example";
 		public RestClient restClient;
 		public RestRequest restRequest;
 

@@ -107,8 +107,8 @@ namespace PelroTra.Views
 
         public async Task<ApiProperty> Sendfeedback(string message, string appname, string IpAdress)
         {
-            var client = new RestClient("https://feedback.example");
-            var request = new RestRequest("https://feedback.example/api/feedback");
+            var client = new RestClient(Environment.GetEnvironmentVariable("FEEDBACK_API_URL") ?? "https://feedback.example");
+            var request = new RestRequest((Environment.GetEnvironmentVariable("FEEDBACK_API_URL") ?? "https://feedback.example") + "/api/feedback");
             request.Method = Method.POST;
             request.AddParameter("secret", "<feedback-secret>");
             request.AddParameter("message", message);

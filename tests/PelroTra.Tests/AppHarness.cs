@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Microsoft.AspNetCore.Builder;
+using PelroTra.Droid;
+using PelroTra.Models;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Activity = Android.App.Activity;
+
+namespace PelroTra.Tests
+{
+    /// <summary>
+    /// Starts the app as the launcher does, on a data folder of its own, and reads its screens.
+    /// </summary>
+    public sealed class AppHarness : IDisposable
+    {
+        public string DataFolder { get; } = Directory.CreateTempSubdirectory("pelrotra-").FullName;
+        public MainActivity Activity { get; private set; }
+        WebApplication _server;
+
+        public AppHarness()
+        {
+            // Without a server the app's addresses point at a closed port on this machine.
+            foreach (var name in new[] { "RECIPES_API_URL", "FEEDBACK_API_URL", "STORE_URL" })
+                Environment.SetEnvironmentVariable(name, "http://127.0.0.1:9");
+        }
+
+        /// <summary>
+        /// Starts the server stand-in on a free loopback port and points the settings at it.
+        /// </summary>
+        public AppHarness WithServer(params string[] args)
+        {
+            _server?.StopAsync().Wait();
+            _server = RecipeServer.RecipeServerApp.Create(args.Append("--urls=http://127.0.0.1:0").ToArray());
+            _server.StartAsync().Wait();
+            foreach (var name in new[] { "RECIPES_API_URL", "FEEDBACK_API_URL", "STORE_URL" })
+                Environment.SetEnvironmentVariable(name, _server.Urls.First());
+            return this;
+        }
+
+        public AppHarness Start()
+        {
+            lock (Android.Widget.Toast.Shown) Android.Widget.Toast.Shown.Clear();
+            lock (Forms.OpenAlerts) Forms.OpenAlerts.Clear();
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.Instance.PopAsync().Wait();
+            Global.DbAndroidPath = Path.Combine(DataFolder, Global.DbName);
+            Activity = (MainActivity)Activator.CreateInstance(typeof(MainActivity));
+            Call("OnCreate", new object[] { null });
+            Call("OnStart");
+            Call("OnResume");
+            return this;
+        }
+
+        void Call(string step, object[] args = null) =>
+            typeof(Activity).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Activity, args);
+
+        public static void WaitUntil(Func<bool> condition, string what)
+        {
+            var end = DateTime.Now.AddSeconds(15);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    throw new TimeoutException("Waited in vain for " + what);
+                Thread.Sleep(50);
+            }
+        }
+
+        public static Views.SideBar SideBar => (Views.SideBar)Application.Current.MainPage;
+        public static NavigationPage Detail => (NavigationPage)SideBar.Detail;
+        public static Classes.Home Home => (Classes.Home)Detail.RootPage;
+        public static T Tab<T>(int index) where T : Page => (T)((NavigationPage)Home.Children[index]).CurrentPage;
+        public static Page Top => Detail.CurrentPage;
+        public static Rg.Plugins.Popup.Pages.PopupPage TopPopup => PopupNavigation.Instance.PopupStack.LastOrDefault();
+        public static string[] Toasts { get { lock (Android.Widget.Toast.Shown) return Android.Widget.Toast.Shown.ToArray(); } }
+
+        public static T Find<T>(Element element, string name) where T : Element => element.FindByName<T>(name);
+
+        public void Dispose()
+        {
+            _server?.StopAsync().Wait();
+        }
+    }
+}
+
+namespace PelroTra.Tests
+{
+    /// <summary>
+    /// Drives the app the way a user does: taps through the views' own gesture recognizers.
+    /// </summary>
+    public static class UserActions
+    {
+        public static void Tap(View view)
+        {
+            var target = view is ContentView content && content.GestureRecognizers.Count == 0 ? content.Content : view;
+            foreach (var tap in target.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                tap.SendTapped(target);
+        }
+
+        public static void OpenMenuItem(int id)
+        {
+            var list = AppHarness.Find<ListView>(((MasterDetailPage)AppHarness.SideBar).Master, "navigationDrawerList");
+            var index = list.ItemsSource.Cast<Models.MasterPageItem>().ToList().FindIndex(i => i.id == id);
+            list.NotifyRowTapped(index, null);
+        }
+    }
+}

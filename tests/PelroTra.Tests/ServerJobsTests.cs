@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using PelroTra.Controls;
+using PelroTra.Models;
+using PelroTra.Views;
+using PelroTra.Views.PopUps;
+using RecipeServer;
+using Rg.Plugins.Popup.Services;
+using SQLite;
+using Xamarin.Forms;
+using Xunit;
+using static PelroTra.Tests.AppHarness;
+using static PelroTra.Tests.UserActions;
+
+namespace PelroTra.Tests
+{
+    public class ServerJobsTests
+    {
+        [Fact]
+        public void RefreshAtStartStoresTheNewerPostsExceptOneWithoutImage()
+        {
+            using var app = new AppHarness().WithServer().Start();
+
+            WaitUntil(() => Global.RecipeList.First().latestPostId == 1043, "the latest refresh");
+            WaitUntil(() => Global.PostsByCategoryList.Any(p => p.post_id == 1043 && p.category_id == 5), "the category refresh");
+            Assert.Equal(new[] { 1039, 1040, 1042, 1043 }, Global.RecipeList.Select(p => p.latestPostId).Where(id => id > 1038).OrderBy(id => id));
+            Assert.Equal(new[] { "1039/2", "1039/3", "1040/2", "1042/4", "1043/5" },
+                Global.PostsByCategoryList.Where(p => p.post_id > 1038).Select(p => p.post_id + "/" + p.category_id).OrderBy(s => s));
+            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            Assert.Equal(0, db.ExecuteScalar<int>("SELECT COUNT(*) FROM LatestPost WHERE latestPostId = 1041"));
+        }
+
+        [Fact]
+        public void RecipeIsFetchedOnceThenReadFromThePostTable()
+        {
+            using var app = new AppHarness().WithServer().Start();
+            var latest = Tab<Latest>(1);
+            var stack = Find<StackLayout>(latest, "stackRecipe");
+            WaitUntil(() => stack.Children.Count == 10, "the latest recipes");
+            var card = (RecipeControl)stack.Children[0];
+
+            Tap(card);
+            WaitUntil(() => Top is RecipePage, "the recipe page");
+            using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName)))
+                Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM Post WHERE tableName = 'LatestPost' AND postId = ?", card.ID));
+
+            Detail.PopAsync().Wait();
+            app.Dispose();
+            Environment.SetEnvironmentVariable("RECIPES_API_URL", "http://127.0.0.1:9");
+            Tap(card);
+            WaitUntil(() => Top is RecipePage, "the recipe page read from the Post table");
+        }
+
+        [Fact]
+        public void FeedbackIsSentAndAnEmptyTextIsRefused()
+        {
+            using var app = new AppHarness().WithServer().Start();
+            OpenMenuItem(4);
+            var feedback = Assert.IsType<SendFeedback>(TopPopup);
+
+            Find<Button>(feedback, "Submit").SendClicked();
+            WaitUntil(() => TopPopup is AlertPopUp, "the alert for an empty text");
+            Assert.Equal("Please enter the feedback first", Find<Label>(TopPopup, "lblMessage").Text);
+            Find<Button>(TopPopup, "btnOk").SendClicked();
+
+            var text = "More paneer recipes " + Guid.NewGuid();
+            Find<Editor>(feedback, "FeedBack").Text = text;
+            Find<Button>(feedback, "Submit").SendClicked();
+            WaitUntil(() => TopPopup is AlertPopUp, "the success alert");
+            Assert.Equal("Success", Find<Label>(TopPopup, "lblTitle").Text);
+            Assert.Single(RecipeServerApp.Feedback, m => m == text);
+        }
+
+        [Fact]
+        public void UpdatePromptShowsOnlyForAnotherStoreVersion()
+        {
+            using var app = new AppHarness().Start();
+
+            app.WithServer();
+            SetShowDate(app, "01/01/2020");
+            app.Start();
+            WaitUntil(() => TopPopup is UpdateAppPopUp, "the update prompt");
+
+            app.WithServer("--storeVersion=2.1.0");
+            SetShowDate(app, "01/01/2020");
+            app.Start();
+            System.Threading.Thread.Sleep(1500);
+            Assert.Null(TopPopup);
+        }
+
+        static void SetShowDate(AppHarness app, string date)
+        {
+            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            db.Execute("UPDATE appUpdate SET showDate = ?", date);
+        }
+    }
+}
