@@ -1,10 +1,11 @@
 // Stand-in for Xamarin.Forms' Android platform (Xamarin.Forms.Platform.Android, Forms.Init,
 // ExportRendererAttribute). It runs Forms headless: Forms.Init sets the platform services
-// (main-thread calls run at once, timers and a ticker so animations finish, fixed named sizes,
+// (one main thread as Android's, timers and a ticker so animations finish, fixed named sizes,
 // RuntimePlatform "Android"), the system resources, and registers the app's [assembly: Dependency]
 // and [assembly: ExportRenderer] classes. DisplayAlert stays open, printed, until it is answered.
 // Renderers are base classes only, so the app's renderers compile; nothing draws.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -215,6 +216,70 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    /// <summary>
+    /// The app's one UI thread, as Android's main looper: work posted to it runs in order, and
+    /// awaits started on it come back to it. Whoever drives the app (the launcher, a test) runs
+    /// its calls here with Invoke. An exception is printed, as Android logs a crash.
+    /// </summary>
+    public static class MainThread
+    {
+        static readonly BlockingCollection<Action> Queue = new BlockingCollection<Action>();
+        static readonly Thread Thread = StartThread();
+
+        public static bool IsCurrent => System.Threading.Thread.CurrentThread == Thread;
+
+        static Thread StartThread()
+        {
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+                foreach (var action in Queue.GetConsumingEnumerable())
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("[main thread] " + e);
+                    }
+                }
+            }) { IsBackground = true, Name = "main" };
+            thread.Start();
+            return thread;
+        }
+
+        public static void Post(Action action)
+        {
+            _ = Thread;
+            Queue.Add(action);
+        }
+
+        /// <summary>
+        /// Runs the function on the main thread and waits for its result.
+        /// </summary>
+        public static T Invoke<T>(Func<T> function)
+        {
+            if (IsCurrent)
+                return function();
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Post(() =>
+            {
+                try { done.SetResult(function()); }
+                catch (Exception e) { done.SetException(e); }
+            });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        public static void Invoke(Action action) => Invoke(() => { action(); return true; });
+
+        class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => MainThread.Post(() => d(state));
+            public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
+        }
+    }
+
     class HeadlessSystemResources : ISystemResourcesProvider
     {
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
@@ -229,7 +294,7 @@ namespace Xamarin.Forms.Platform.Android
 
         protected override void EnableTimer()
         {
-            _timer = new Timer(_ => SendSignals(), null, 16, 16);
+            _timer = new Timer(_ => MainThread.Post(() => SendSignals()), null, 16, 16);
         }
 
         protected override void DisableTimer()
@@ -258,26 +323,11 @@ namespace Xamarin.Forms.Platform.Android
 
     class HeadlessPlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !MainThread.IsCurrent;
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
         public string RuntimePlatform => Device.Android;
 
-        /// <summary>
-        /// Runs the action at once; an exception is printed, as Android logs a crash, and thrown
-        /// on.
-        /// </summary>
-        public void BeginInvokeOnMainThread(Action action)
-        {
-            try
-            {
-                action();
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine("[main thread] " + e);
-                throw;
-            }
-        }
+        public void BeginInvokeOnMainThread(Action action) => MainThread.Post(action);
         public Ticker CreateTicker() => new HeadlessTicker();
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
 
@@ -321,11 +371,11 @@ namespace Xamarin.Forms.Platform.Android
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(_ =>
+            timer = new Timer(_ => MainThread.Post(() =>
             {
                 if (!callback())
                     timer.Dispose();
-            }, null, interval, interval);
+            }), null, interval, interval);
         }
 
         public void QuitApplication() => Environment.Exit(0);

@@ -1,6 +1,6 @@
 // Stand-in for Android starting the app: makes sure the app's data folder exists, finds the
 // activity marked MainLauncher in the app assembly, creates it and runs OnCreate(null), OnStart
-// and OnResume. Toasts and alerts print as they come; then the text of the screen now shown is
+// and OnResume on the main thread. Toasts and alerts print as they come; then the text of the screen now shown is
 // printed, and again for each line read, until standard input ends.
 using System;
 using System.Linq;
@@ -10,20 +10,21 @@ using Activity = Android.App.Activity;
 using ActivityAttribute = Android.App.ActivityAttribute;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
 // Android gives every app its data folder; .NET answers "" for it while ~/Documents is missing.
 Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 
 var activityType = Assembly.Load("PelroTra").GetTypes()
     .Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-var activity = (Activity)Activator.CreateInstance(activityType);
+var activity = MainThread.Invoke(() => (Activity)Activator.CreateInstance(activityType));
 foreach (var (step, stepArgs) in new[] { ("OnCreate", new object[] { null }), ("OnStart", null), ("OnResume", null) })
-    typeof(Activity).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(activity, stepArgs);
+    MainThread.Invoke(() => typeof(Activity).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(activity, stepArgs));
 
 Thread.Sleep(3000);
-PrintScreen();
+MainThread.Invoke(PrintScreen);
 while (Console.ReadLine() != null)
-    PrintScreen();
+    MainThread.Invoke(PrintScreen);
 
 static void PrintScreen()
 {

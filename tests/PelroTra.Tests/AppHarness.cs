@@ -8,6 +8,7 @@ using PelroTra.Droid;
 using PelroTra.Models;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Activity = Android.App.Activity;
 
 namespace PelroTra.Tests
@@ -43,25 +44,34 @@ namespace PelroTra.Tests
 
         public AppHarness Start()
         {
-            lock (Android.Widget.Toast.Shown) Android.Widget.Toast.Shown.Clear();
-            lock (Forms.OpenAlerts) Forms.OpenAlerts.Clear();
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                PopupNavigation.Instance.PopAsync().Wait();
-            Global.DbAndroidPath = Path.Combine(DataFolder, Global.DbName);
-            Activity = (MainActivity)Activator.CreateInstance(typeof(MainActivity));
-            Call("OnCreate", new object[] { null });
-            Call("OnStart");
-            Call("OnResume");
+            Ui(() =>
+            {
+                lock (Android.Widget.Toast.Shown) Android.Widget.Toast.Shown.Clear();
+                lock (Forms.OpenAlerts) Forms.OpenAlerts.Clear();
+                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                    PopupNavigation.Instance.PopAsync().Wait();
+                Global.DbAndroidPath = Path.Combine(DataFolder, Global.DbName);
+                Activity = (MainActivity)Activator.CreateInstance(typeof(MainActivity));
+                Call("OnCreate", new object[] { null });
+                Call("OnStart");
+                Call("OnResume");
+            });
             return this;
         }
 
-        void Call(string step, object[] args = null) =>
-            typeof(Activity).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Activity, args);
+        public void Call(string step, object[] args = null) =>
+            Ui(() => typeof(Activity).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Activity, args));
+
+        /// <summary>
+        /// Runs on the app's main thread, where Android runs every call on the UI.
+        /// </summary>
+        public static T Ui<T>(Func<T> function) => MainThread.Invoke(function);
+        public static void Ui(Action action) => MainThread.Invoke(action);
 
         public static void WaitUntil(Func<bool> condition, string what)
         {
             var end = DateTime.Now.AddSeconds(15);
-            while (!condition())
+            while (!Ui(condition))
             {
                 if (DateTime.Now > end)
                     throw new TimeoutException("Waited in vain for " + what);
@@ -93,18 +103,45 @@ namespace PelroTra.Tests
     /// </summary>
     public static class UserActions
     {
-        public static void Tap(View view)
+        public static void Tap(View view) => AppHarness.Ui(() =>
         {
             var target = view is ContentView content && content.GestureRecognizers.Count == 0 ? content.Content : view;
             foreach (var tap in target.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                 tap.SendTapped(target);
-        }
+        });
 
-        public static void OpenMenuItem(int id)
+        public static void Click(Page page, string name) => AppHarness.Ui(() =>
+        {
+            if (page.FindByName(name) is Button button)
+                button.SendClicked();
+            else
+                page.FindByName<ImageButton>(name).SendClicked();
+        });
+
+        public static void OpenMenuItem(int id) => AppHarness.Ui(() =>
         {
             var list = AppHarness.Find<ListView>(((MasterDetailPage)AppHarness.SideBar).Master, "navigationDrawerList");
             var index = list.ItemsSource.Cast<Models.MasterPageItem>().ToList().FindIndex(i => i.id == id);
             list.NotifyRowTapped(index, null);
+        });
+    }
+}
+
+namespace PelroTra.Tests
+{
+    public static class Screen
+    {
+        public static System.Collections.Generic.IEnumerable<T> All<T>(Element element) where T : Element
+        {
+            if (element is T found)
+                yield return found;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                foreach (var inner in All<T>(child))
+                    yield return inner;
         }
+
+        public static string File(ImageSource source) => (source as FileImageSource)?.File;
+
+        public static void Toolbar(Page page, int index) => AppHarness.Ui(() => ((IMenuItemController)page.ToolbarItems[index]).Activate());
     }
 }

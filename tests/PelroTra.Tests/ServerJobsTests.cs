@@ -45,7 +45,7 @@ namespace PelroTra.Tests
             using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName)))
                 Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM Post WHERE tableName = 'LatestPost' AND postId = ?", card.ID));
 
-            Detail.PopAsync().Wait();
+            Ui(() => Detail.PopAsync());
             app.Dispose();
             Environment.SetEnvironmentVariable("RECIPES_API_URL", "http://127.0.0.1:9");
             Tap(card);
@@ -59,14 +59,14 @@ namespace PelroTra.Tests
             OpenMenuItem(4);
             var feedback = Assert.IsType<SendFeedback>(TopPopup);
 
-            Find<Button>(feedback, "Submit").SendClicked();
+            Click(feedback, "Submit");
             WaitUntil(() => TopPopup is AlertPopUp, "the alert for an empty text");
             Assert.Equal("Please enter the feedback first", Find<Label>(TopPopup, "lblMessage").Text);
-            Find<Button>(TopPopup, "btnOk").SendClicked();
+            Click(TopPopup, "btnOk");
 
             var text = "More paneer recipes " + Guid.NewGuid();
-            Find<Editor>(feedback, "FeedBack").Text = text;
-            Find<Button>(feedback, "Submit").SendClicked();
+            Ui(() => Find<Editor>(feedback, "FeedBack").Text = text);
+            Click(feedback, "Submit");
             WaitUntil(() => TopPopup is AlertPopUp, "the success alert");
             Assert.Equal("Success", Find<Label>(TopPopup, "lblTitle").Text);
             Assert.Single(RecipeServerApp.Feedback, m => m == text);
