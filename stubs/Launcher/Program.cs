@@ -1,7 +1,8 @@
 // Stand-in for Android starting the app: makes sure the app's data folder exists, finds the
 // activity marked MainLauncher in the app assembly, creates it and runs OnCreate(null), OnStart
-// and OnResume on the main thread. Toasts and alerts print as they come; then the text of the screen now shown is
-// printed, and again for each line read, until standard input ends.
+// and OnResume on the main thread. Toasts and alerts print as they come; then the text of the
+// screen now shown is printed, and again for each line read ("back" presses Android's back key
+// first), until standard input ends.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -23,8 +24,15 @@ foreach (var (step, stepArgs) in new[] { ("OnCreate", new object[] { null }), ("
 
 Thread.Sleep(3000);
 MainThread.Invoke(PrintScreen);
-while (Console.ReadLine() != null)
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    // "back" is Android's back key; any other line only prints the screen again.
+    if (line.Trim() == "back")
+        MainThread.Invoke(activity.OnBackPressed);
+    Thread.Sleep(500);
     MainThread.Invoke(PrintScreen);
+}
 
 static void PrintScreen()
 {

@@ -81,6 +81,15 @@ namespace PelroTra.Tests
             SetShowDate(app, "01/01/2020");
             app.Start();
             WaitUntil(() => TopPopup is UpdateAppPopUp, "the update prompt");
+            Click(TopPopup, "btnLater");
+            WaitUntil(() => TopPopup == null, "the prompt closed");
+            SetShowDate(app, "01/01/2020");
+            app.Start();
+            WaitUntil(() => TopPopup is UpdateAppPopUp, "the update prompt again");
+            Ui(() => Xamarin.Essentials.Browser.Opened.Clear());
+            Click(TopPopup, "btnUpdate");
+            WaitUntil(() => Xamarin.Essentials.Browser.Opened.Count == 1, "the store page");
+            Assert.Equal("http://play.google.com/store/apps/details?id=com.pelrotra.recipes", Ui(() => Xamarin.Essentials.Browser.Opened[0]));
 
             app.WithServer("--storeVersion=2.1.0");
             SetShowDate(app, "01/01/2020");

@@ -20,9 +20,11 @@ namespace PelroTra.Tests
             var stack = Find<StackLayout>(category, "stackCategory");
             WaitUntil(() => stack.Children.Count == 10, "the first page of categories");
             Assert.Equal(new[] { "Roti", "Sabzi", "Vegetarian", "IceCream", "vegetable", "Curry", "Sweets", "Rice", "Baking", "Namkeen" },
-                stack.Children.Cast<CategoryControl>().Select(c => c.TitleText));
+                Ui(() => stack.Children.Cast<CategoryControl>().Select(c => c.TitleText).ToArray()));
             Assert.Contains("Welcome to Pelrotra Recipes", Toasts);
             Assert.IsType<Latest>(Tab<Page>(1));
+            Assert.Equal(typeof(Droid.AdBanner_Droid1), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(Classes.AdBanner1)));
+            Assert.Equal(typeof(Droid.CustomSearchBarRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(SearchBar)));
 
             using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, "PelroTra3.sqlite")))
             {
