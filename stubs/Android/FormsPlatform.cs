@@ -91,6 +91,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             _application = application;
             Application.SetCurrentApplication(application);
+            Platform.Attach(application);
         }
 
         protected override void OnStart()
@@ -128,6 +129,27 @@ namespace Xamarin.Forms.Platform.Android
             if (_application?.MainPage?.SendBackButtonPressed() ?? false)
                 return;
             base.OnBackPressed();
+        }
+    }
+
+    /// <summary>
+    /// Marks what is on screen as rendered, as the real platform does when it gives each element
+    /// its renderer; a page shows its alerts only then.
+    /// </summary>
+    public static class Platform
+    {
+        public static void Attach(Element element)
+        {
+            element.DescendantAdded += (sender, e) => MarkRendered(e.Element);
+            MarkRendered(element);
+        }
+
+        static void MarkRendered(Element element)
+        {
+            if (element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                MarkRendered(child);
         }
     }
 

@@ -2,7 +2,7 @@
 // activity marked MainLauncher in the app assembly, creates it and runs OnCreate(null), OnStart
 // and OnResume on the main thread. Toasts and alerts print as they come; then the text of the
 // screen now shown is printed, and again for each line read ("back" presses Android's back key
-// first), until standard input ends.
+// first, "ok" or "cancel" answers an alert), until standard input ends.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -27,9 +27,12 @@ MainThread.Invoke(PrintScreen);
 string line;
 while ((line = Console.ReadLine()) != null)
 {
-    // "back" is Android's back key; any other line only prints the screen again.
+    // "back" is Android's back key, "ok" and "cancel" answer the oldest open alert; any other
+    // line only prints the screen again.
     if (line.Trim() == "back")
         MainThread.Invoke(activity.OnBackPressed);
+    else if ((line.Trim() == "ok" || line.Trim() == "cancel") && Forms.OpenAlerts.Count > 0)
+        Forms.AnswerAlert(line.Trim() == "ok");
     Thread.Sleep(500);
     MainThread.Invoke(PrintScreen);
 }

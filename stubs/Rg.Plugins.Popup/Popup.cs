@@ -92,6 +92,7 @@ namespace Rg.Plugins.Popup.Services
             lock (_stack)
                 _stack.Add(page);
             Console.WriteLine("[popup] " + page.GetType().Name);
+            Xamarin.Forms.Platform.Android.Platform.Attach(page);
             page.SendAppearing();
             return Task.CompletedTask;
         }

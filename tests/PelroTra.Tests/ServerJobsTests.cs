@@ -53,6 +53,20 @@ namespace PelroTra.Tests
         }
 
         [Fact]
+        public void UncachedRecipeWithoutServerAlertsAndStaysOnTheList()
+        {
+            using var app = new AppHarness().Start();
+            var stack = Find<StackLayout>(Tab<Latest>(1), "stackRecipe");
+            WaitUntil(() => stack.Children.Count == 10, "the latest recipes");
+            Tap(Ui(() => stack.Children[0]));
+            WaitUntil(() => Forms.OpenAlerts.Count == 1, "the network alert");
+            Assert.Equal("Network Error", Ui(() => Forms.OpenAlerts[0].Title));
+            Forms.AnswerAlert(true);
+            WaitUntil(() => TopPopup == null, "the loading screen closed");
+            Assert.IsType<Classes.Home>(Top);
+        }
+
+        [Fact]
         public void FeedbackIsSentAndAnEmptyTextIsRefused()
         {
             using var app = new AppHarness().WithServer().Start();
