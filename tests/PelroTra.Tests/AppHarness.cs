@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Builder;
 using PelroTra.Droid;
 using PelroTra.Models;
 using Rg.Plugins.Popup.Services;
+using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Activity = Android.App.Activity;
@@ -22,12 +23,23 @@ namespace PelroTra.Tests
         public MainActivity Activity { get; private set; }
         WebApplication _server;
 
+        /// <summary>
+        /// Without a server the app's addresses point at a closed port on this machine.
+        /// </summary>
+        public const string ClosedPort = "http://127.0.0.1:9";
+
         public AppHarness()
         {
-            // Without a server the app's addresses point at a closed port on this machine.
-            foreach (var name in new[] { "RECIPES_API_URL", "FEEDBACK_API_URL", "STORE_URL" })
-                Environment.SetEnvironmentVariable(name, "http://127.0.0.1:9");
+            PointSettingsAt(ClosedPort);
         }
+
+        public static void PointSettingsAt(string address)
+        {
+            foreach (var name in new[] { "RECIPES_API_URL", "FEEDBACK_API_URL", "STORE_URL" })
+                Environment.SetEnvironmentVariable(name, address);
+        }
+
+        public SQLiteConnection Database() => new SQLiteConnection(Path.Combine(DataFolder, Global.DbName));
 
         /// <summary>
         /// Starts the server stand-in on a free loopback port and points the settings at it.
@@ -37,8 +49,7 @@ namespace PelroTra.Tests
             _server?.StopAsync().Wait();
             _server = RecipeServer.RecipeServerApp.Create(args.Append("--urls=http://127.0.0.1:0").ToArray());
             _server.StartAsync().Wait();
-            foreach (var name in new[] { "RECIPES_API_URL", "FEEDBACK_API_URL", "STORE_URL" })
-                Environment.SetEnvironmentVariable(name, _server.Urls.First());
+            PointSettingsAt(_server.Urls.First());
             return this;
         }
 
@@ -87,8 +98,6 @@ namespace PelroTra.Tests
         public static Rg.Plugins.Popup.Pages.PopupPage TopPopup => PopupNavigation.Instance.PopupStack.LastOrDefault();
         public static string[] Toasts { get { lock (Android.Widget.Toast.Shown) return Android.Widget.Toast.Shown.ToArray(); } }
 
-        public static T Find<T>(Element element, string name) where T : Element => element.FindByName<T>(name);
-
         public void Dispose()
         {
             _server?.StopAsync().Wait();
@@ -120,7 +129,7 @@ namespace PelroTra.Tests
 
         public static void OpenMenuItem(int id) => AppHarness.Ui(() =>
         {
-            var list = AppHarness.Find<ListView>(((MasterDetailPage)AppHarness.SideBar).Master, "navigationDrawerList");
+            var list = AppHarness.SideBar.Master.FindByName<ListView>("navigationDrawerList");
             var index = list.ItemsSource.Cast<Models.MasterPageItem>().ToList().FindIndex(i => i.id == id);
             list.NotifyRowTapped(index, null);
         });
@@ -141,6 +150,9 @@ namespace PelroTra.Tests
         }
 
         public static string File(ImageSource source) => (source as FileImageSource)?.File;
+
+        public static PelroTra.Controls.RecipeControl[] Cards(Page page) =>
+            AppHarness.Ui(() => page.FindByName<StackLayout>("stackRecipe").Children.Cast<PelroTra.Controls.RecipeControl>().ToArray());
 
         public static void Toolbar(Page page, int index) => AppHarness.Ui(() => ((IMenuItemController)page.ToolbarItems[index]).Activate());
     }

@@ -14,29 +14,27 @@ namespace PelroTra.Tests
 {
     public class ListJobsTests
     {
-        static RecipeControl[] Cards(Page page) => Find<StackLayout>(page, "stackRecipe").Children.Cast<RecipeControl>().ToArray();
-
         [Fact]
         public void CategoryTabPagesAndOpensACategory()
         {
             using var app = new AppHarness().Start();
             var category = Tab<Category>(0);
-            var stack = Find<StackLayout>(category, "stackCategory");
+            var stack = category.FindByName<StackLayout>("stackCategory");
             WaitUntil(() => stack.Children.Count == 10, "the first page");
 
             Click(category, "NextBtn");
             WaitUntil(() => stack.Children.Count == 2, "the second page");
             Assert.Equal(new[] { "Paneer", "Chutney" }, stack.Children.Cast<CategoryControl>().Select(c => c.TitleText));
-            Assert.False(Find<ImageButton>(category, "NextBtn").IsEnabled);
-            Assert.Equal("2", Find<Label>(category, "lblPageNo").Text);
+            Assert.False(category.FindByName<ImageButton>("NextBtn").IsEnabled);
+            Assert.Equal("2", category.FindByName<Label>("lblPageNo").Text);
 
             Click(category, "BackBtn");
             WaitUntil(() => stack.Children.Count == 10, "the first page again");
-            Assert.False(Find<ImageButton>(category, "BackBtn").IsEnabled);
+            Assert.False(category.FindByName<ImageButton>("BackBtn").IsEnabled);
 
             Tap(stack.Children[1]);
             WaitUntil(() => Top is RecipeListPage, "the recipe list");
-            Assert.Equal("Sabzi", Find<Label>(Top, "PageTitle").Text);
+            Assert.Equal("Sabzi", Top.FindByName<Label>("PageTitle").Text);
         }
 
         [Fact]
@@ -49,13 +47,13 @@ namespace PelroTra.Tests
             Assert.Equal(Enumerable.Range(1004, 10).Reverse(), Cards(page).Select(c => c.PostID));
             Click(page, "NextBtn");
             WaitUntil(() => Cards(page).Length == 3, "the second page");
-            Assert.False(Find<ImageButton>(page, "NextBtn").IsEnabled);
+            Assert.False(page.FindByName<ImageButton>("NextBtn").IsEnabled);
             Click(page, "BackBtn");
             WaitUntil(() => Cards(page).Length == 10, "the first page again");
 
             var card = Cards(page)[0];
-            var icon = Find<Image>(card, "imgBookmark");
-            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            var icon = card.FindByName<Image>("imgBookmark");
+            using var db = app.Database();
             Tap(icon);
             Assert.Equal("Bookmark_H.png", File(icon.Source));
             Assert.Equal("Bookmark_H.png", db.ExecuteScalar<string>("SELECT isBookmark FROM PostsByCategory WHERE id = ?", card.ID));
@@ -78,9 +76,9 @@ namespace PelroTra.Tests
         {
             using var app = new AppHarness().Start();
             var page = Ui(() => new RecipeListPage(99, "Soup"));
-            Assert.True(Find<StackLayout>(page, "NoDataGrid").IsVisible);
-            Assert.False(Find<Grid>(page, "DataGrid").IsVisible);
-            Assert.Equal("Soup कैटेगरी में कोई रेसिपी नहीं हैं", Find<Label>(page, "lblNoData").Text);
+            Assert.True(page.FindByName<StackLayout>("NoDataGrid").IsVisible);
+            Assert.False(page.FindByName<Grid>("DataGrid").IsVisible);
+            Assert.Equal("Soup कैटेगरी में कोई रेसिपी नहीं हैं", page.FindByName<Label>("lblNoData").Text);
         }
 
         [Fact]
@@ -92,11 +90,11 @@ namespace PelroTra.Tests
             Assert.Equal(1038, Cards(latest)[0].PostID);
             Click(latest, "NextBtn");
             WaitUntil(() => Cards(latest).Length == 4, "the second page");
-            Assert.False(Find<ImageButton>(latest, "NextBtn").IsEnabled);
+            Assert.False(latest.FindByName<ImageButton>("NextBtn").IsEnabled);
 
             var card = Cards(latest)[0];
-            var icon = Find<Image>(card, "imgBookmark");
-            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            var icon = card.FindByName<Image>("imgBookmark");
+            using var db = app.Database();
             Tap(icon);
             Assert.Equal("Bookmark_H.png", db.ExecuteScalar<string>("SELECT isBookmark FROM LatestPost WHERE id = ?", card.ID));
             Assert.Equal("Bookmark_H.png", Global.RecipeList.Single(p => p.id == card.ID).isBookmark);

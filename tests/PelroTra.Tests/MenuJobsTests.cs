@@ -43,13 +43,13 @@ namespace PelroTra.Tests
 
         static void SetLike(AppHarness app, int count)
         {
-            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            using var db = app.Database();
             db.Execute("UPDATE applike SET likeCount = ?", count);
         }
 
         static int LikeCount(AppHarness app)
         {
-            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            using var db = app.Database();
             return db.ExecuteScalar<int>("SELECT likeCount FROM applike");
         }
 

@@ -16,8 +16,6 @@ namespace PelroTra.Tests
 {
     public class RecipeJobsTests
     {
-        static RecipeControl[] Cards(Page page) => Ui(() => Find<StackLayout>(page, "stackRecipe").Children.Cast<RecipeControl>().ToArray());
-
         static RecipePage OpenLatest(int postId)
         {
             var latest = Tab<Latest>(1);
@@ -27,7 +25,7 @@ namespace PelroTra.Tests
             return (RecipePage)Top;
         }
 
-        static string Html(RecipePage page) => Ui(() => ((HtmlWebViewSource)Find<WebView>(page, "dataWeb").Source).Html);
+        static string Html(RecipePage page) => Ui(() => ((HtmlWebViewSource)page.FindByName<WebView>("dataWeb").Source).Html);
 
         [Fact]
         public void RecipePageRewritesTheArticleAndOpensInfo()
@@ -59,12 +57,12 @@ namespace PelroTra.Tests
             Ui(() => app.Activity.OnBackPressed());
             WaitUntil(() => TopPopup == null, "back closing the popup");
 
-            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            using var db = app.Database();
             foreach (var (icon, flag, rows) in new[] { ("AddBookmark.png", "Bookmark_H.png", 1), ("AddBookmark_H.png", "Bookmark.png", 0) })
             {
                 Click(page, "iBtn");
                 WaitUntil(() => TopPopup is InfoPage, "the info popup");
-                var bookmark = Find<Image>(TopPopup, "BookmarkBtn");
+                var bookmark = TopPopup.FindByName<Image>("BookmarkBtn");
                 Assert.Equal(icon, Ui(() => File(bookmark.Source)));
                 Tap(bookmark);
                 WaitUntil(() => TopPopup == null, "the popup closed");
@@ -82,10 +80,10 @@ namespace PelroTra.Tests
             var latest = Tab<Latest>(1);
             WaitUntil(() => Cards(latest).Length == 10, "the latest recipes");
             foreach (var card in Cards(latest))
-                Tap(Find<Image>(card, "imgBookmark"));
+                Tap(card.FindByName<Image>("imgBookmark"));
             var list = Ui(() => new RecipeListPage(6, "Curry"));
             WaitUntil(() => Cards(list).Length == 3, "the curries");
-            Tap(Find<Image>(Cards(list)[0], "imgBookmark"));
+            Tap(Cards(list)[0].FindByName<Image>("imgBookmark"));
 
             OpenMenuItem(2);
             WaitUntil(() => Top is Bookmark, "the bookmarks");
@@ -96,23 +94,23 @@ namespace PelroTra.Tests
             Assert.Equal("Rajma", Cards(page)[0].TitleText);
             Tap(Cards(page)[0]);
             WaitUntil(() => Top is RecipePage, "the curry");
-            Assert.Equal("Rajma", Ui(() => Find<Label>(Top, "RecipeName").Text));
+            Assert.Equal("Rajma", Ui(() => Top.FindByName<Label>("RecipeName").Text));
             Ui(() => Detail.PopAsync());
 
-            Tap(Find<Image>(Cards(page)[0], "imgBookmark"));
+            Tap(Cards(page)[0].FindByName<Image>("imgBookmark"));
             WaitUntil(() => Cards(page).Length == 10 && Cards(page).All(c => c.TitleText != "Rajma"), "the page without it");
-            Assert.Equal("1", Ui(() => Find<Label>(page, "lblPageNo").Text));
+            Assert.Equal("1", Ui(() => page.FindByName<Label>("lblPageNo").Text));
             Tap(Cards(page)[0]);
             WaitUntil(() => Top is RecipePage, "a latest recipe");
             Ui(() => Detail.PopAsync());
 
-            while (Cards(page).Length > 0 && Ui(() => Find<Grid>(page, "DataGrid").IsVisible))
+            while (Cards(page).Length > 0 && Ui(() => page.FindByName<Grid>("DataGrid").IsVisible))
             {
                 var count = Cards(page).Length;
-                Tap(Find<Image>(Cards(page)[0], "imgBookmark"));
-                WaitUntil(() => Cards(page).Length < count || !Find<Grid>(page, "DataGrid").IsVisible, "one bookmark fewer");
+                Tap(Cards(page)[0].FindByName<Image>("imgBookmark"));
+                WaitUntil(() => Cards(page).Length < count || !page.FindByName<Grid>("DataGrid").IsVisible, "one bookmark fewer");
             }
-            Assert.True(Ui(() => Find<StackLayout>(page, "NoDataGrid").IsVisible));
+            Assert.True(Ui(() => page.FindByName<StackLayout>("NoDataGrid").IsVisible));
         }
     }
 }

@@ -11,8 +11,8 @@ namespace PelroTra.Tests
 {
     public class SearchJobsTests
     {
-        static void Type(Page page, string text) => Ui(() => Find<SearchBar>(page, "searchBar").Text = text);
-        static bool Shows(Page page, string grid) => Ui(() => Find<View>(page, grid).IsVisible);
+        static void Type(Page page, string text) => Ui(() => page.FindByName<SearchBar>("searchBar").Text = text);
+        static bool Shows(Page page, string grid) => Ui(() => page.FindByName<View>(grid).IsVisible);
 
         [Fact]
         public void SearchCategoryFindsFromThreeLettersInAnyCase()
@@ -21,17 +21,17 @@ namespace PelroTra.Tests
             Toolbar(Tab<Category>(0), 0);
             WaitUntil(() => Top is SearchCategory, "the category search");
             var page = Top;
-            var stack = Find<StackLayout>(page, "stackCategory");
+            var stack = page.FindByName<StackLayout>("stackCategory");
 
             Type(page, "ve");
             Assert.True(Shows(page, "SearchDataGrid"));
             Type(page, "VEG");
             WaitUntil(() => stack.Children.Count == 2, "two matches");
             Assert.Equal(new[] { "Vegetarian", "vegetable" }, Ui(() => stack.Children.Cast<CategoryControl>().Select(c => c.TitleText).ToArray()));
-            Assert.False(Ui(() => Find<ImageButton>(page, "NextBtn").IsEnabled));
+            Assert.False(Ui(() => page.FindByName<ImageButton>("NextBtn").IsEnabled));
             Type(page, "xyz");
             Assert.True(Shows(page, "NoDataGrid"));
-            Assert.Equal("'xyz' की कोई कैटेगरी नहीं है", Ui(() => Find<Label>(page, "lblNoData").Text));
+            Assert.Equal("'xyz' की कोई कैटेगरी नहीं है", Ui(() => page.FindByName<Label>("lblNoData").Text));
             Type(page, "");
             Assert.True(Shows(page, "SearchDataGrid"));
             Assert.False(Shows(page, "DataGrid"));
@@ -40,7 +40,7 @@ namespace PelroTra.Tests
             WaitUntil(() => stack.Children.Count == 1, "one match");
             Tap(stack.Children[0]);
             WaitUntil(() => Top is RecipeListPage, "the category's recipes");
-            Assert.Equal("Curry", Ui(() => Find<Label>(Top, "PageTitle").Text));
+            Assert.Equal("Curry", Ui(() => Top.FindByName<Label>("PageTitle").Text));
         }
 
         [Fact]
@@ -53,37 +53,36 @@ namespace PelroTra.Tests
             Toolbar(list, 0);
             WaitUntil(() => Top is SearchCategoryRecipe, "the category's search");
             var page = Top;
-            var stack = Find<StackLayout>(page, "stackRecipe");
             Type(page, "PARATHA");
-            WaitUntil(() => stack.Children.Count == 5, "five parathas");
-            Type(page, "pizza");
-            Assert.Equal("'pizza' की कोई रेसिपी नहीं है", Ui(() => Find<Label>(page, "lblNoData").Text));
-            Type(page, "");
-            Assert.True(Shows(page, "SearchDataGrid"));
-            Type(page, "Missi");
-            WaitUntil(() => stack.Children.Count == 1, "one match");
-            Tap(stack.Children[0]);
-            WaitUntil(() => Top is RecipePage, "the recipe");
-            Assert.Equal("Missi Roti", Ui(() => Find<Label>(Top, "RecipeName").Text));
+            WaitUntil(() => Cards(page).Length == 5, "five parathas");
+            NoMatchClearAndOpen(page, "pizza", "Missi", "Missi Roti");
 
             Ui(() => Detail.PopToRootAsync());
             Toolbar(Tab<Latest>(1), 0);
             WaitUntil(() => Top is SearchLatestRecipe, "the latest search");
             page = Top;
-            stack = Find<StackLayout>(page, "stackRecipe");
             Type(page, "pa");
             Assert.True(Shows(page, "SearchDataGrid"));
             Type(page, "pAnEeR");
-            WaitUntil(() => stack.Children.Count == 3, "three paneer recipes");
-            Type(page, "xyz");
-            Assert.Equal("'xyz' की कोई रेसिपी नहीं है", Ui(() => Find<Label>(page, "lblNoData").Text));
+            WaitUntil(() => Cards(page).Length == 3, "three paneer recipes");
+            NoMatchClearAndOpen(page, "xyz", "tikka", "Paneer Tikka");
+        }
+
+        /// <summary>
+        /// A word without match shows the no-recipe text, a cleared box the prompt, and a word
+        /// with one match lists it and opens its recipe.
+        /// </summary>
+        static void NoMatchClearAndOpen(Page page, string noMatch, string word, string title)
+        {
+            Type(page, noMatch);
+            Assert.Equal("'" + noMatch + "' की कोई रेसिपी नहीं है", Ui(() => page.FindByName<Label>("lblNoData").Text));
             Type(page, "");
             Assert.True(Shows(page, "SearchDataGrid"));
-            Type(page, "tikka");
-            WaitUntil(() => stack.Children.Count == 1, "one match");
-            Tap(stack.Children[0]);
+            Type(page, word);
+            WaitUntil(() => Cards(page).Length == 1, "one match");
+            Tap(Cards(page)[0]);
             WaitUntil(() => Top is RecipePage, "the recipe");
-            Assert.Equal("Paneer Tikka", Ui(() => Find<Label>(Top, "RecipeName").Text));
+            Assert.Equal(title, Ui(() => Top.FindByName<Label>("RecipeName").Text));
         }
     }
 }

@@ -27,7 +27,7 @@ namespace PelroTra.Tests
             Assert.Equal(new[] { 1039, 1040, 1042, 1043 }, Global.RecipeList.Select(p => p.latestPostId).Where(id => id > 1038).OrderBy(id => id));
             Assert.Equal(new[] { "1039/2", "1039/3", "1040/2", "1042/4", "1043/5" },
                 Global.PostsByCategoryList.Where(p => p.post_id > 1038).Select(p => p.post_id + "/" + p.category_id).OrderBy(s => s));
-            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            using var db = app.Database();
             Assert.Equal(0, db.ExecuteScalar<int>("SELECT COUNT(*) FROM LatestPost WHERE latestPostId = 1041"));
         }
 
@@ -36,18 +36,18 @@ namespace PelroTra.Tests
         {
             using var app = new AppHarness().WithServer().Start();
             var latest = Tab<Latest>(1);
-            var stack = Find<StackLayout>(latest, "stackRecipe");
+            var stack = latest.FindByName<StackLayout>("stackRecipe");
             WaitUntil(() => stack.Children.Count == 10, "the latest recipes");
             var card = (RecipeControl)stack.Children[0];
 
             Tap(card);
             WaitUntil(() => Top is RecipePage, "the recipe page");
-            using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName)))
+            using (var db = app.Database())
                 Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM Post WHERE tableName = 'LatestPost' AND postId = ?", card.ID));
 
             Ui(() => Detail.PopAsync());
             app.Dispose();
-            Environment.SetEnvironmentVariable("RECIPES_API_URL", "http://127.0.0.1:9");
+            PointSettingsAt(ClosedPort);
             Tap(card);
             WaitUntil(() => Top is RecipePage, "the recipe page read from the Post table");
         }
@@ -56,7 +56,7 @@ namespace PelroTra.Tests
         public void UncachedRecipeWithoutServerAlertsAndStaysOnTheList()
         {
             using var app = new AppHarness().Start();
-            var stack = Find<StackLayout>(Tab<Latest>(1), "stackRecipe");
+            var stack = Tab<Latest>(1).FindByName<StackLayout>("stackRecipe");
             WaitUntil(() => stack.Children.Count == 10, "the latest recipes");
             Tap(Ui(() => stack.Children[0]));
             WaitUntil(() => Forms.OpenAlerts.Count == 1, "the network alert");
@@ -75,14 +75,14 @@ namespace PelroTra.Tests
 
             Click(feedback, "Submit");
             WaitUntil(() => TopPopup is AlertPopUp, "the alert for an empty text");
-            Assert.Equal("Please enter the feedback first", Find<Label>(TopPopup, "lblMessage").Text);
+            Assert.Equal("Please enter the feedback first", TopPopup.FindByName<Label>("lblMessage").Text);
             Click(TopPopup, "btnOk");
 
             var text = "More paneer recipes " + Guid.NewGuid();
-            Ui(() => Find<Editor>(feedback, "FeedBack").Text = text);
+            Ui(() => feedback.FindByName<Editor>("FeedBack").Text = text);
             Click(feedback, "Submit");
             WaitUntil(() => TopPopup is AlertPopUp, "the success alert");
-            Assert.Equal("Success", Find<Label>(TopPopup, "lblTitle").Text);
+            Assert.Equal("Success", TopPopup.FindByName<Label>("lblTitle").Text);
             Assert.Single(RecipeServerApp.Feedback, m => m == text);
         }
 
@@ -114,7 +114,7 @@ namespace PelroTra.Tests
 
         static void SetShowDate(AppHarness app, string date)
         {
-            using var db = new SQLiteConnection(Path.Combine(app.DataFolder, Global.DbName));
+            using var db = app.Database();
             db.Execute("UPDATE appUpdate SET showDate = ?", date);
         }
     }

@@ -17,7 +17,7 @@ namespace PelroTra.Tests
             using var app = new AppHarness().Start();
 
             var category = Tab<Category>(0);
-            var stack = Find<StackLayout>(category, "stackCategory");
+            var stack = category.FindByName<StackLayout>("stackCategory");
             WaitUntil(() => stack.Children.Count == 10, "the first page of categories");
             Assert.Equal(new[] { "Roti", "Sabzi", "Vegetarian", "IceCream", "vegetable", "Curry", "Sweets", "Rice", "Baking", "Namkeen" },
                 Ui(() => stack.Children.Cast<CategoryControl>().Select(c => c.TitleText).ToArray()));
@@ -26,7 +26,7 @@ namespace PelroTra.Tests
             Assert.Equal(typeof(Droid.AdBanner_Droid1), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(Classes.AdBanner1)));
             Assert.Equal(typeof(Droid.CustomSearchBarRenderer), Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(typeof(SearchBar)));
 
-            using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, "PelroTra3.sqlite")))
+            using (var db = app.Database())
             {
                 Assert.Equal(1, db.ExecuteScalar<int>("SELECT version FROM version"));
                 Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM applike"));
@@ -35,7 +35,7 @@ namespace PelroTra.Tests
             }
 
             app.Start();
-            using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, "PelroTra3.sqlite")))
+            using (var db = app.Database())
                 Assert.Equal(2, db.ExecuteScalar<int>("SELECT likeCount FROM applike"));
         }
     }
