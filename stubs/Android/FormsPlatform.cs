@@ -33,8 +33,6 @@ namespace Xamarin.Forms
         [Obsolete("Context is obsolete as of version 2.5. Please use a local context instead.")]
         public static Context Context { get; private set; }
 
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Context activity, Android.OS.Bundle bundle)
         {
 #pragma warning disable CS0618
@@ -50,7 +48,6 @@ namespace Xamarin.Forms
                     OpenAlerts.Add(alert);
                 Console.WriteLine("[alert] " + alert.Title + ": " + alert.Message + " [" + alert.Accept + "/" + alert.Cancel + "]");
             });
-            IsInitialized = true;
         }
 
         /// <summary>
@@ -176,13 +173,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public TView Element { get; private set; }
         public TNativeView Control { get; private set; }
-
-        public void SetElement(TView element)
-        {
-            var old = Element;
-            Element = element;
-            OnElementChanged(new ElementChangedEventArgs<TView>(old, element));
-        }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TView> e) { }
 
