@@ -47,8 +47,10 @@ static void PrintScreen()
         else if (page is TabbedPage tabs) page = tabs.CurrentPage;
         else break;
     }
-    Console.WriteLine("== screen: " + page.GetType().Name);
-    PrintTexts(page);
+    // The app may leave MainPage unset (its start failed); its popups still show.
+    Console.WriteLine("== screen: " + (page?.GetType().Name ?? "no main page"));
+    if (page != null)
+        PrintTexts(page);
     var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
     if (popup != null)
     {
