@@ -54,9 +54,8 @@ namespace PelroTra
 
         async void GetLatestPostData()
         {
-            // Throws InvalidOperationException when no cached posts exist; as an async void
-            // method, that exception is not observed by the Task.Run that started it.
-            var latestPostId = Models.Global.RecipeList.First().latestPostId;
+            // With no cached posts, 0 fetches every post.
+            var latestPostId = Models.Global.RecipeList.FirstOrDefault()?.latestPostId ?? 0;
 
             //Get Latest Post and store In Sqlite
             if (await Api.GetPostsLatestAfter(latestPostId))
@@ -67,7 +66,7 @@ namespace PelroTra
 
         async void GetLatestPostByCategoryData()
         {
-            var latestPostId = Models.Global.RecipeList.First().latestPostId;
+            var latestPostId = Models.Global.RecipeList.FirstOrDefault()?.latestPostId ?? 0;
 
             //Get Latest Post by Category and store In Sqlite
             if (await Api.GetPostsByCategoryAfter())
@@ -79,8 +78,8 @@ namespace PelroTra
         public async Task<bool> Alert()
         {
             await PopupNavigation.Instance.PushAsync(new AlertPopUp("Error Message", "Please uninstall the app manually. Install the latest version from app store"));
-            // Blocks the calling thread for 20 seconds after the popup is pushed.
-            Thread.Sleep(20000);
+            // Waits 20 seconds after the popup is pushed without holding the calling thread.
+            await Task.Delay(20000);
             return true;
         }
 

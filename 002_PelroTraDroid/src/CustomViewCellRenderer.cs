@@ -22,9 +22,10 @@ namespace PelroTra.Droid
         protected override Android.Views.View GetCellCore(Cell item, Android.Views.View convertView, ViewGroup parent, Android.Content.Context context)
         {
             // The original background is captured each time the native cell is built, so it can be
-            // restored on deselection.
+            // restored on deselection. The flag starts from the row's selection in its list, as a
+            // selected row can be rebuilt when it scrolls back into view.
             _cellCore = base.GetCellCore(item, convertView, parent, context);
-            _selected = false;
+            _selected = item.Parent is ListView list && list.SelectedItem != null && list.SelectedItem == item.BindingContext;
             _unselectedBackground = _cellCore.Background;
 
             return _cellCore;
@@ -36,7 +37,7 @@ namespace PelroTra.Droid
 
             // Selection is tracked by toggling on each IsSelected change rather than reading the
             // cell's value, so this relies on changes alternating select and deselect starting
-            // from unselected.
+            // from the state read when the native cell was built.
             if (args.PropertyName == "IsSelected")
             {
                 _selected = !_selected;

@@ -61,7 +61,8 @@ namespace PelroTra.Droid
                 using (var ms = new FileStream(Global.DbAndroidPath, FileMode.Create, FileAccess.Write))
                 {
                     // To Read all the data from Asset Folder and Copy to Created Database file 
-                    Forms.Context.Assets.Open(Global.DbName).CopyTo(ms);
+                    using (var asset = Forms.Context.Assets.Open(Global.DbName))
+                        asset.CopyTo(ms);
                 }
             }
             // To Make connection
@@ -160,19 +161,18 @@ namespace PelroTra.Droid
 
 
         /// <summary>
-        /// ExecuteScalar reads a single value from the first column of the first row, not a whole
-        /// row.
+        /// The whole row, or null when none matches.
         /// </summary>
         public PostsByCategoryModel GetPostByCategory(int id)
         {
             var Query = "SELECT * FROM PostsByCategory WHERE id =" + id.ToString();
-            return con.ExecuteScalar<PostsByCategoryModel>(Query);
+            return con.FindWithQuery<PostsByCategoryModel>(Query);
         }
 
         public PostsByCategoryModel GetPostByCategory(int post_id, int category_id)
         {
             var Query = "SELECT * FROM PostsByCategory WHERE post_id =" + post_id.ToString() + " AND category_id =" + category_id.ToString();
-            return con.ExecuteScalar<PostsByCategoryModel>(Query);
+            return con.FindWithQuery<PostsByCategoryModel>(Query);
         }
 
         public bool IsCategoryByIdExist(int id)
@@ -296,8 +296,8 @@ namespace PelroTra.Droid
                 // To Check the Id 
                 // If exists update else insert 
                 var Querysave = "";
-                // The existence check uses tableName plus postId, but the update below matches
-                // postId alone, so it rewrites every table's row with that postId.
+                // The existence check and the update both match tableName plus postId; the update
+                // reuses the @tableName value bound first.
                 if (!IsPostExist(getPostModel.tableName, getPostModel.postId))
                 {
                     // doesn't exists so insert
@@ -306,7 +306,7 @@ namespace PelroTra.Droid
                 else
                 {
                     // does exist update
-                    Querysave = "UPDATE Post SET tableName=@tableName,postId=@postId,title=@title,excerpt=@excerpt,content=@content,featured_Image=@featured_Image,viewsCount=@viewsCount,isBookmark=@isBookmark WHERE postId='" + getPostModel.postId.ToString() + "'";
+                    Querysave = "UPDATE Post SET tableName=@tableName,postId=@postId,title=@title,excerpt=@excerpt,content=@content,featured_Image=@featured_Image,viewsCount=@viewsCount,isBookmark=@isBookmark WHERE tableName=@tableName AND postId='" + getPostModel.postId.ToString() + "'";
                 }
                 int result = con.Execute(Querysave, getPostModel.tableName, getPostModel.postId, getPostModel.title, getPostModel.excerpt, getPostModel.content, getPostModel.featured_Image, getPostModel.viewsCount, getPostModel.isBookmark);
                 return true;

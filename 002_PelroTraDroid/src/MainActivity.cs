@@ -45,8 +45,8 @@ namespace PelroTra.Droid
         }
 
         /// <summary>
-        /// SendBackPressed reports whether a popup is open. If so, the top popup is closed;
-        /// otherwise the callback runs the normal back handling.
+        /// SendBackPressed reports whether a popup is open. If so, it has closed the top popup
+        /// itself; otherwise the callback runs the normal back handling.
         /// </summary>
         public override async void OnBackPressed()
         {
@@ -57,7 +57,7 @@ namespace PelroTra.Droid
 
             }) )
             {
-                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+                // The popup library has already closed the top popup.
             }
         }
     }

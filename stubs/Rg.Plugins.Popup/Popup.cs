@@ -16,13 +16,18 @@ namespace Rg.Plugins.Popup
         public static void Init(Android.Content.Context context, Android.OS.Bundle bundle) { }
 
         /// <summary>
-        /// True when a popup is open, so the caller closes it; otherwise the back press goes on to
-        /// the handler.
+        /// True when a popup is open: the back press goes to the top popup, which is closed unless
+        /// its back handling keeps it. Otherwise the back press goes on to the handler.
         /// </summary>
         public static bool SendBackPressed(Action backPressedHandler = null)
         {
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
+            var top = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (top != null)
+            {
+                if (!top.SendBackButtonPressed())
+                    PopupNavigation.Instance.PopAsync();
                 return true;
+            }
             backPressedHandler?.Invoke();
             return false;
         }

@@ -35,6 +35,16 @@ namespace PelroTra.Tests
             Tap(stack.Children[1]);
             WaitUntil(() => Top is RecipeListPage, "the recipe list");
             Assert.Equal("Sabzi", Top.FindByName<Label>("PageTitle").Text);
+
+            // With ten categories Next is still enabled, and pressing it stays on page 1.
+            using (var db = app.Database())
+                db.Execute("DELETE FROM Category WHERE Id > 10");
+            app.Start();
+            category = Tab<Category>(0);
+            WaitUntil(() => category.FindByName<StackLayout>("stackCategory").Children.Count == 10, "ten categories");
+            Click(category, "NextBtn");
+            Click(category, "NextBtn");
+            Assert.Equal(1, category.PageNumber);
         }
 
         [Fact]

@@ -22,6 +22,10 @@ namespace PelroTra.Tests
             Ui(() => AppHarness.SideBar.IsPresented = true);
             OpenMenuItem(1);
             WaitUntil(() => !AppHarness.SideBar.IsPresented, "the menu closed");
+            OpenMenuItem(2);
+            WaitUntil(() => Top is Bookmark, "the bookmarks");
+            OpenMenuItem(1);
+            WaitUntil(() => Top is Classes.Home, "home again");
             foreach (var id in new[] { 3, 5, 6, 7, 8 })
                 OpenMenuItem(id);
             WaitUntil(() => Browser.Opened.Count == 5, "five addresses");

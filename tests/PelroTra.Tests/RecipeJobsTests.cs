@@ -100,6 +100,16 @@ namespace PelroTra.Tests
             Tap(Cards(page)[0].FindByName<Image>("imgBookmark"));
             WaitUntil(() => Cards(page).Length == 10 && Cards(page).All(c => c.TitleText != "Rajma"), "the page without it");
             Assert.Equal("1", Ui(() => page.FindByName<Label>("lblPageNo").Text));
+            app.Dispose();
+            PointSettingsAt(ClosedPort);
+            Tap(Cards(page)[0]);
+            WaitUntil(() => Forms.OpenAlerts.Count == 1, "the network alert");
+            Assert.Equal("Network Error", Ui(() => Forms.OpenAlerts[0].Title));
+            Forms.AnswerAlert(true);
+            WaitUntil(() => TopPopup == null, "the loading screen closed");
+            Assert.Same(page, Top);
+
+            app.WithServer();
             Tap(Cards(page)[0]);
             WaitUntil(() => Top is RecipePage, "a latest recipe");
             Ui(() => Detail.PopAsync());
@@ -111,6 +121,28 @@ namespace PelroTra.Tests
                 WaitUntil(() => Cards(page).Length < count || !page.FindByName<Grid>("DataGrid").IsVisible, "one bookmark fewer");
             }
             Assert.True(Ui(() => page.FindByName<StackLayout>("NoDataGrid").IsVisible));
+        }
+
+        [Fact]
+        public void BookmarksOfBothTablesWithOneIdStayApart()
+        {
+            using var app = new AppHarness().Start();
+            var latest = Tab<Latest>(1);
+            WaitUntil(() => Cards(latest).Length == 10, "the latest recipes");
+            Tap(Cards(latest).Single(c => c.ID == 14).FindByName<Image>("imgBookmark"));
+            var list = Ui(() => new RecipeListPage(2, "Sabzi"));
+            WaitUntil(() => Cards(list).Length == 3, "the sabzis");
+            Tap(Cards(list).Single(c => c.ID == 14).FindByName<Image>("imgBookmark"));
+
+            OpenMenuItem(2);
+            WaitUntil(() => Top is Bookmark, "the bookmarks");
+            var page = Top;
+            WaitUntil(() => Cards(page).Length == 2, "both bookmarks");
+            Tap(Cards(page).Single(c => c.TitleText == "Aloo Gobhi").FindByName<Image>("imgBookmark"));
+            WaitUntil(() => Cards(page).Length == 1, "one bookmark left");
+            Assert.Equal("Aam Ka Achar", Cards(page)[0].TitleText);
+            using var db = app.Database();
+            Assert.Equal("Bookmark_H.png", db.ExecuteScalar<string>("SELECT isBookmark FROM LatestPost WHERE id = 14"));
         }
     }
 }

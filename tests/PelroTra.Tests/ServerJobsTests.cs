@@ -32,6 +32,22 @@ namespace PelroTra.Tests
         }
 
         [Fact]
+        public void RefreshFillsAnEmptyCacheAndACategoryWithoutPosts()
+        {
+            using var app = new AppHarness().Start();
+            using (var db = app.Database())
+            {
+                db.Execute("DELETE FROM LatestPost");
+                db.Execute("DELETE FROM PostsByCategory WHERE category_id = 4");
+            }
+            app.WithServer().Start();
+
+            WaitUntil(() => Global.RecipeList.Count == 42, "every post with an image");
+            WaitUntil(() => Global.PostsByCategoryList.Count(p => p.category_id == 4) == 3, "the category's posts");
+            Assert.Equal(new[] { 1019, 1020, 1042 }, Global.PostsByCategoryList.Where(p => p.category_id == 4).Select(p => p.post_id).OrderBy(id => id));
+        }
+
+        [Fact]
         public void RecipeIsFetchedOnceThenReadFromThePostTable()
         {
             using var app = new AppHarness().WithServer().Start();
@@ -84,12 +100,46 @@ namespace PelroTra.Tests
             WaitUntil(() => TopPopup is AlertPopUp, "the success alert");
             Assert.Equal("Success", TopPopup.FindByName<Label>("lblTitle").Text);
             Assert.Single(RecipeServerApp.Feedback, m => m == text);
+
+            // Back closes only the top popup.
+            Ui(() => app.Activity.OnBackPressed());
+            Assert.IsType<SendFeedback>(TopPopup);
+
+            // An error page in reply is a failure, and a slow reply leaves the UI thread free.
+            var server = Environment.GetEnvironmentVariable("FEEDBACK_API_URL");
+            Environment.SetEnvironmentVariable("FEEDBACK_API_URL", server + "/missing");
+            OpenMenuItem(4);
+            Ui(() => TopPopup.FindByName<Editor>("FeedBack").Text = text);
+            Click(TopPopup, "Submit");
+            WaitUntil(() => TopPopup is AlertPopUp, "the failure alert");
+            Assert.Equal("Something went wrong, please try again after sometime", TopPopup.FindByName<Label>("lblMessage").Text);
+
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            Environment.SetEnvironmentVariable("FEEDBACK_API_URL", "http://" + silent.LocalEndpoint);
+            OpenMenuItem(4);
+            Ui(() => TopPopup.FindByName<Editor>("FeedBack").Text = text);
+            Click(TopPopup, "Submit");
+            Assert.IsType<LoadScreen>(TopPopup);
+            silent.Stop();
+            WaitUntil(() => TopPopup is AlertPopUp, "the error alert");
         }
 
         [Fact]
         public void UpdatePromptShowsOnlyForAnotherStoreVersion()
         {
             using var app = new AppHarness().Start();
+
+            // A store page that cannot be reached ends the check quietly.
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            SetShowDate(app, "01/01/2020");
+            app.Start();
+            System.Threading.Thread.Sleep(1500);
+            Console.SetOut(console);
+            Assert.DoesNotContain("[main thread]", log.ToString());
+            Assert.Null(TopPopup);
 
             app.WithServer();
             SetShowDate(app, "01/01/2020");

@@ -31,15 +31,17 @@ namespace PelroTra.Classes
             // reference.
             var toolbarItems = (item.Parent as ContentPage).ToolbarItems;
 
-            if ((bool)newvalue && !toolbarItems.Contains(item))
+            if ((bool)newvalue)
             {
                 // The collection change is queued to the UI thread, so the toolbar updates after
-                // this handler returns.
+                // this handler returns. The toolbar is checked when the change runs, so a quick
+                // show then hide still ends hidden.
                 Device.BeginInvokeOnMainThread(() => {
-                    toolbarItems.Add(item);
+                    if (!toolbarItems.Contains(item))
+                        toolbarItems.Add(item);
                 });
             }
-            else if (!((bool)newvalue) && toolbarItems.Contains(item))
+            else
             {
                 Device.BeginInvokeOnMainThread(() => {
                     toolbarItems.Remove(item);

@@ -132,7 +132,7 @@ namespace PelroTra.Models
         /// </summary>
         public static async void MessageBox(string title, string message, string cancel)
         {
-            var ContentPage = new ContentPage();
+            var ContentPage = Application.Current.MainPage;
             await ContentPage.DisplayAlert(title, message, cancel).ConfigureAwait(false);
         }
 
@@ -192,11 +192,11 @@ namespace PelroTra.Models
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Wraps and rethrows. Because the method is async void, the exception cannot be
-                // caught by the caller.
-                throw new Exception("tError\\", ex);
+                // A request that fails before any response, such as with no real internet, ends
+                // the check without a popup; as the method is async void, a rethrow would end the
+                // app.
             }
         }
         #endregion

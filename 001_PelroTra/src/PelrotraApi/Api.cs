@@ -180,8 +180,8 @@ namespace PelroTra.PelrotraApi
 				List<PostsByCategoryModel> updatedPostsByCategoryModelPostsList = new List<PostsByCategoryModel>();
 				foreach (var item in Global.CategoryList)
 				{
-					// Null when the category has no stored posts. The lastPost.post_id access
-					// below then throws, which ends the whole sync through the catch.
+					// Null when the category has no stored posts; its posts are then fetched from
+					// post id 0.
 					var lastPost = Global.PostsByCategoryList.Where(x=> x.category_id == item.Id).ToList().OrderByDescending(x=> x.post_id).FirstOrDefault();
 
 					var pageNumber = 1; 
@@ -193,7 +193,7 @@ namespace PelroTra.PelrotraApi
 					RestRequest request = helper.CreateGetRequest();
 					request.AddParameter("accesskey", ACCESS_KEY);
 					request.AddParameter("id", item.Id);
-					request.AddParameter("postid", lastPost.post_id);
+					request.AddParameter("postid", lastPost?.post_id ?? 0);
 					request.AddParameter("pagenum", pageNumber);
 					request.AddParameter("pagesize", 16);
 					var response = helper.GetResponsePostsByCategoryAfter(client, request);

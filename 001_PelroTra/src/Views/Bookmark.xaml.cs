@@ -132,10 +132,10 @@ namespace PelroTra.Views
                             Recipe.TitleText = item.title;
                             Recipe.DescText = item.excerpt;
                             Recipe.OnRecipeClick += RecipeControl_OnRecipeClick;
-                            // The recipe id travels on the bookmark image's ClassId. The bookmark
-                            // handler reads it back from there, because it only gets the image as
-                            // sender.
-                            Recipe.FindByName<Image>("imgBookmark").ClassId = item.recipeId.ToString();
+                            // The bookmark's own id travels on the bookmark image's ClassId, as a
+                            // recipe id can be in both tables. The bookmark handler reads it back
+                            // from there, because it only gets the image as sender.
+                            Recipe.FindByName<Image>("imgBookmark").ClassId = item.id.ToString();
                             Recipe.OnBookmarkClick += RecipeControl_OnBookmarkClick;
                             stackRecipe.Children.Add(Recipe);
                         });
@@ -152,7 +152,7 @@ namespace PelroTra.Views
         }
 
         /// <summary>
-        /// Removes a bookmark. The sender is the bookmark image, and its ClassId holds the recipe
+        /// Removes a bookmark. The sender is the bookmark image, and its ClassId holds the bookmark
         /// id as text. Each branch resets the icon, clears the flag in the post tables, deletes the
         /// bookmark row, and updates the matching in-memory list so other pages show the change
         /// without reloading.
@@ -160,9 +160,8 @@ namespace PelroTra.Views
         private async void RecipeControl_OnBookmarkClick(object arg1, EventArgs arg2)
         {
             var data = (Image)arg1;
-            int recipeId = Convert.ToInt32(data.ClassId);
-           
-            BookmarkModel model = bookmarkModels.FirstOrDefault(p => p.recipeId == recipeId);
+            BookmarkModel model = bookmarkModels.FirstOrDefault(p => p.id == Convert.ToInt32(data.ClassId));
+            int recipeId = model.recipeId;
 
             if (model.featuredImage != null)
             {
@@ -205,12 +204,12 @@ namespace PelroTra.Views
         }
 
         /// <summary>
-        /// Opens a bookmarked recipe. postId here is the recipe id stored on the bookmark. The
-        /// server post id is looked up in the Global list for the bookmark's table.
+        /// Opens a bookmarked recipe. id is the bookmark's own id and postId the recipe id stored on
+        /// it. The server post id is looked up in the Global list for the bookmark's table.
         /// </summary>
         private async void RecipeControl_OnRecipeClick(int id, int postId)
         {
-            BookmarkModel model = bookmarkModels.FirstOrDefault(p => p.recipeId == postId);
+            BookmarkModel model = bookmarkModels.FirstOrDefault(p => p.id == id);
             pageName = model.title;
             // GetRecipeData reads tableName and RecipeOnClick sets pageName, so both must be set
             // before PushRecipe runs.
@@ -312,7 +311,7 @@ namespace PelroTra.Views
                         Recipe = new GetPostModel { tableName = tableName, postId = LatestPost.id, title = RecipeApi.Title, excerpt = RecipeApi.excerpt, content = RecipeApi.content, featured_Image = LatestPost.featuredImage, viewsCount = RecipeApi.ViewsCount,isBookmark = LatestPost.isBookmark};
                         DependencyService.Get<ISQLite>().InsertPost(Recipe);
                     }
-                    return true;
+                    return Recipe != null;
                 }
 
                 if(tableName == "PostsByCategory")
@@ -323,7 +322,7 @@ namespace PelroTra.Views
                         Recipe = new GetPostModel { tableName = tableName, postId = postByCategory.id, title = RecipeApi.Title, excerpt = RecipeApi.excerpt, content = RecipeApi.content, featured_Image = postByCategory.featured_image, viewsCount = RecipeApi.ViewsCount, isBookmark = postByCategory.isBookmark };
                         DependencyService.Get<ISQLite>().InsertPost(Recipe);
                     }
-                    return true;
+                    return Recipe != null;
                 }
                 // An unknown table name gives false, which PushRecipe reports as a network error.
                 return false;                                       
@@ -411,6 +410,11 @@ namespace PelroTra.Views
                     {
                         BindData(); ;
                     });
+                }
+                else
+                {
+                    // Nothing exists past the current page, so the increment is undone.
+                    PageNumber -= 1;
                 }
             }
             catch (Exception ex)

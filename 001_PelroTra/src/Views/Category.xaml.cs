@@ -215,6 +215,11 @@ namespace PelroTra.Views
                     });
 
                 }
+                else
+                {
+                    // Nothing exists past the current page, so the increment is undone.
+                    PageNumber--;
+                }
 
 
             }

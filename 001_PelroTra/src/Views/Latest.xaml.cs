@@ -190,8 +190,7 @@ namespace PelroTra.Views
 
         public async Task<bool> PushRecipe(int id, int postId)
         {
-            // Blocks on the fetch with .Result instead of awaiting it.
-            if (GetRecipeData(id, postId).Result == true)
+            if (await GetRecipeData(id, postId) == true)
             {
                 LoadAdd();
                 NavigateToPage(new RecipePage(Recipe, pageName, Global.LatestName));

@@ -369,6 +369,11 @@ namespace PelroTra.Views
                     // An interstitial ad is requested on every successful forward page change.
                     LoadAdd();
                 }
+                else
+                {
+                    // Nothing exists past the current page, so the increment is undone.
+                    PageNumber = PageNumber - 1;
+                }
             }
             catch (Exception x)
             {

@@ -61,9 +61,9 @@ namespace PelroTra.Views
                     // Every new search text starts again at page 1, because the earlier page may
                     // not exist in the new result set.
                     PageNumber = 1;
-                    // With fewer than 10 matches everything fits on page 1, so both buttons are
+                    // With 10 or fewer matches everything fits on page 1, so both buttons are
                     // disabled and shown with the dimmed images.
-                    if (PageNumber == 1 && CategorySearchListPage.Count < 10)
+                    if (PageNumber == 1 && CategorySearchListPage.Count <= 10)
                     {
                         BackBtn.IsEnabled = false;
                         NextBtn.IsEnabled = false;

@@ -65,10 +65,8 @@ namespace PelroTra.Views
 						NoDataGrid.IsVisible = false;
 						PageNumber = 1;
 
-						// With fewer than ten matches there is only one page. With exactly ten,
-						// Next stays enabled, and NextBtn_Clicked then finds an empty page and
-						// leaves the view unchanged.
-						if (PageNumber == 1 && RecipeSearchListPage.Count < ScrollPageSize)
+						// With ten or fewer matches there is only one page.
+						if (PageNumber == 1 && RecipeSearchListPage.Count <= ScrollPageSize)
 						{
 							BackBtn.IsEnabled = false;
 							NextBtn.IsEnabled = false;
@@ -367,9 +365,8 @@ namespace PelroTra.Views
 			try
 			{
 				PageNumber++;
-				// Probes the page after the one being shown. If it is empty, PageNumber stays
-				// incremented while the list does not change, so the next Back press only undoes
-				// this step.
+				// Probes the page after the one being shown. If it is empty, the increment is undone
+				// and the list does not change.
 				NextPageExist = RecipeSearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
 				if (NextPageExist.Count() > 0)
 				{
@@ -395,6 +392,10 @@ namespace PelroTra.Views
 					PageNumber--;
 					await Task.Run(async () => { BindSearch(); });
 					LoadAdd();
+				}
+				else
+				{
+					PageNumber--;
 				}
 			}
 			catch (Exception ex)

@@ -114,17 +114,24 @@ namespace PelroTra.Views
             request.AddParameter("message", message);
             request.AddParameter("appname", appname);
             request.AddParameter("ip", IpAdress);
-            // Execute is synchronous, so this method runs to completion on the calling thread
-            // despite being async.
-            IRestResponse response = client.Execute(request);
+            // Awaited, so the calling thread stays free while the request runs.
+            IRestResponse response = await client.ExecuteAsync(request);
             if (!string.IsNullOrEmpty(response.ErrorMessage))
             {
                 return new ApiProperty { Posted = false, Error = response.ErrorMessage };
             }
-            JObject result = (JObject)JsonConvert.DeserializeObject(response.Content);
-            // The service reports success in a boolean "result" field; a transport error is
-            // returned before this point, so a reply without that field is not caught here.
-            Value = result["result"].Value<bool>();
+            try
+            {
+                JObject result = (JObject)JsonConvert.DeserializeObject(response.Content);
+                // The service reports success in a boolean "result" field.
+                Value = result["result"].Value<bool>();
+            }
+            catch (Exception)
+            {
+                // A reply that is not JSON with that field, such as an HTTP error page, is a
+                // failure.
+                return null;
+            }
             return new ApiProperty { Posted = Value, Error = null };
         }
 

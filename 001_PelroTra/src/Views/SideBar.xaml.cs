@@ -65,9 +65,10 @@ namespace PelroTra.Views
                 // this cast yield null and the id read throw.
                 switch ((e.Item as Models.MasterPageItem).id)
                 {
-                    // Home is already the root of Detail, so only the menu is closed and nothing
-                    // is pushed.
+                    // Home is the root of Detail, so the pages pushed over it are popped and
+                    // nothing is pushed.
                     case 1: //Home
+                        await (this.Detail as NavigationPage).PopToRootAsync();
                         IsPresented = false;
                         break;
 
