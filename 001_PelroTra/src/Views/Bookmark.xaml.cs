@@ -160,7 +160,8 @@ namespace PelroTra.Views
         private async void RecipeControl_OnBookmarkClick(object arg1, EventArgs arg2)
         {
             var data = (Image)arg1;
-            BookmarkModel model = bookmarkModels.FirstOrDefault(p => p.id == Convert.ToInt32(data.ClassId));
+            int bookmarkId = Convert.ToInt32(data.ClassId);
+            BookmarkModel model = bookmarkModels.FirstOrDefault(p => p.id == bookmarkId);
             int recipeId = model.recipeId;
 
             if (model.featuredImage != null)
