@@ -106,20 +106,20 @@ namespace PelroTra.Tests
             Assert.IsType<SendFeedback>(TopPopup);
 
             // An error page in reply is a failure, and a slow reply leaves the UI thread free.
-            var server = Environment.GetEnvironmentVariable("FEEDBACK_API_URL");
-            Environment.SetEnvironmentVariable("FEEDBACK_API_URL", server + "/missing");
-            OpenMenuItem(4);
-            Ui(() => TopPopup.FindByName<Editor>("FeedBack").Text = text);
-            Click(TopPopup, "Submit");
+            void SubmitTo(string address)
+            {
+                Environment.SetEnvironmentVariable("FEEDBACK_API_URL", address);
+                OpenMenuItem(4);
+                Ui(() => TopPopup.FindByName<Editor>("FeedBack").Text = text);
+                Click(TopPopup, "Submit");
+            }
+            SubmitTo(Environment.GetEnvironmentVariable("FEEDBACK_API_URL") + "/missing");
             WaitUntil(() => TopPopup is AlertPopUp, "the failure alert");
             Assert.Equal("Something went wrong, please try again after sometime", TopPopup.FindByName<Label>("lblMessage").Text);
 
             var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             silent.Start();
-            Environment.SetEnvironmentVariable("FEEDBACK_API_URL", "http://" + silent.LocalEndpoint);
-            OpenMenuItem(4);
-            Ui(() => TopPopup.FindByName<Editor>("FeedBack").Text = text);
-            Click(TopPopup, "Submit");
+            SubmitTo("http://" + silent.LocalEndpoint);
             Assert.IsType<LoadScreen>(TopPopup);
             silent.Stop();
             WaitUntil(() => TopPopup is AlertPopUp, "the error alert");
