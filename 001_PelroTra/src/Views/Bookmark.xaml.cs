@@ -31,8 +31,8 @@ namespace PelroTra.Views
         /// <summary>
         /// The icon file set on a bookmark image after it is removed.
         /// </summary>
-        public const string image = "Bookmark.png";
-        public const string imageH = "Bookmark_H.png";
+        public const string bookmarkImage = "Bookmark.png";
+        public const string bookmarkImageH = "Bookmark_H.png";
         string pageName;
         List<BookmarkModel> NextPageExist = null;
 
@@ -170,7 +170,7 @@ namespace PelroTra.Views
                 // recipe. Only "LatestPost" and "PostsByCategory" are handled.
                 if(model.tableName == "LatestPost")
                 {
-                    data.Source = image;
+                    data.Source = bookmarkImage;
                     TostMessage("Remove From Bookmark");
 
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, "Bookmark.png");
@@ -184,7 +184,7 @@ namespace PelroTra.Views
 
                 if (model.tableName == "PostsByCategory")
                 {
-                    data.Source = image;
+                    data.Source = bookmarkImage;
                     TostMessage("Remove From Bookmark");
 
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(recipeId, "Bookmark.png");

@@ -14,10 +14,10 @@ namespace PelroTra.Views
         string Table;
         string youtubeID;
         GetPostModel Recipe;
-        public const string image1 = "Bookmark.png";
-        public const string image1H = "Bookmark_H.png";
-        public const string image = "AddBookmark.png";
-        public const string imageH = "AddBookmark_H.png";
+        public const string bookmarkImage = "Bookmark.png";
+        public const string bookmarkImageH = "Bookmark_H.png";
+        public const string addBookmarkImage = "AddBookmark.png";
+        public const string addBookmarkImageH = "AddBookmark_H.png";
         public InfoPage(GetPostModel recipe, string youtubeId, string table)
         {
             Recipe = recipe;
@@ -31,12 +31,12 @@ namespace PelroTra.Views
         {
             // The button shows the opposite action of the stored flag: a recipe stored with
             // "Bookmark.png" gets the add image, any other value gets the highlighted image.
-            if (Recipe.isBookmark == image1)
+            if (Recipe.isBookmark == bookmarkImage)
             {
-                BookmarkBtn.Source = image;
+                BookmarkBtn.Source = addBookmarkImage;
             }
             else {
-                BookmarkBtn.Source = imageH;
+                BookmarkBtn.Source = addBookmarkImageH;
             }
 
             // The tap handler reads the post id back from ClassId with Convert.ToInt32, so this
@@ -85,38 +85,38 @@ namespace PelroTra.Views
             {
                 // This comparison needs Source to be a FileImageSource; a Source set any other way
                 // leaves imagename null and the tap throws here.
-                if (imagename.File == image)
+                if (imagename.File == addBookmarkImage)
                 {
-                    BookmarkBtn.Source = imageH;
-                    bm.isBookmark = image1H;
+                    BookmarkBtn.Source = addBookmarkImageH;
+                    bm.isBookmark = bookmarkImageH;
                     // Each branch writes the same flag to the source table, the shared post table,
                     // the bookmark table and both in-memory copies; changing one write without the
                     // others leaves them disagreeing.
-                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, image1H);
-                    DependencyService.Get<ISQLite>().UpdatePost(id, image1H, "LatestPost");
+                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, bookmarkImageH);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "LatestPost");
                     DependencyService.Get<ISQLite>().InsertBookmark(bm);
                     TostMessage("Added to Bookmark");
                     var rel = Global.RecipeList.FirstOrDefault(x => x.id == id);
                     if (rel != null)
                     {
-                        rel.isBookmark = image1H;
+                        rel.isBookmark = bookmarkImageH;
                     }
-                    Recipe.isBookmark = image1H;
+                    Recipe.isBookmark = bookmarkImageH;
                 }
                 else
                 {
-                    BookmarkBtn.Source = image;
-                    bm.isBookmark = image1;
-                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, image1);
-                    DependencyService.Get<ISQLite>().UpdatePost(id, image1, "LatestPost");
+                    BookmarkBtn.Source = addBookmarkImage;
+                    bm.isBookmark = bookmarkImage;
+                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, bookmarkImage);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "LatestPost");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bm);
                     TostMessage("Remove from Bookmark");
                     var rel = Global.RecipeList.FirstOrDefault(x => x.id == id);
                     if (rel != null)
                     {
-                        rel.isBookmark = image1;
+                        rel.isBookmark = bookmarkImage;
                     }
-                    Recipe.isBookmark = image1;
+                    Recipe.isBookmark = bookmarkImage;
                 }
             }
 
@@ -124,35 +124,35 @@ namespace PelroTra.Views
             // saving anything.
             if (Recipe.tableName == "PostsByCategory")
             {
-                if (imagename.File == image)
+                if (imagename.File == addBookmarkImage)
                 {
-                    BookmarkBtn.Source = imageH;
-                    bm.isBookmark = image1H;
-                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, image1H);
-                    DependencyService.Get<ISQLite>().UpdatePost(id, image1H, "PostsByCategory");
+                    BookmarkBtn.Source = addBookmarkImageH;
+                    bm.isBookmark = bookmarkImageH;
+                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImageH);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "PostsByCategory");
                     DependencyService.Get<ISQLite>().InsertBookmark(bm);
                     TostMessage("Added to Bookmark");
                     var rel = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
                     if (rel != null)
                     {
-                        rel.isBookmark = image1H;
+                        rel.isBookmark = bookmarkImageH;
                     }
-                    Recipe.isBookmark = image1H;
+                    Recipe.isBookmark = bookmarkImageH;
                 }
                 else
                 {
-                    BookmarkBtn.Source = image;
-                    bm.isBookmark = image1;
-                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, image1);
-                    DependencyService.Get<ISQLite>().UpdatePost(id, image1, "PostsByCategory");
+                    BookmarkBtn.Source = addBookmarkImage;
+                    bm.isBookmark = bookmarkImage;
+                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImage);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "PostsByCategory");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bm);
                     TostMessage("Remove from Bookmark");
                     var rel = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
                     if (rel != null)
                     {
-                        rel.isBookmark = image1;
+                        rel.isBookmark = bookmarkImage;
                     }
-                    Recipe.isBookmark = image1;
+                    Recipe.isBookmark = bookmarkImage;
                 }
             }
             

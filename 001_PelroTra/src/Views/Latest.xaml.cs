@@ -22,8 +22,8 @@ namespace PelroTra.Views
         private string pageName;
         public int PageNumber = 1;
         public const int ScrollPageSize = 10;
-        public const string image = "Bookmark.png";
-        public const string imageH = "Bookmark_H.png";
+        public const string bookmarkImage = "Bookmark.png";
+        public const string bookmarkImageH = "Bookmark_H.png";
         public GetPostModel Recipe;
         public PelroTra.PelrotraApi.GetPostModelApi RecipeApi;
         public static List<GetLatestPostModel> RecipeListPage;
@@ -137,31 +137,31 @@ namespace PelroTra.Views
                 };
                 // The image currently shown decides the direction: the plain icon means the recipe
                 // is not yet bookmarked, so it is added; any other source removes it.
-                if (File.File == image)
+                if (File.File == bookmarkImage)
                 {
-                    arg.Source = imageH;
+                    arg.Source = bookmarkImageH;
                     TostMessage("Added to Bookmark");
-                    bookmarkModel.isBookmark = imageH;
-                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(bookmarkid, imageH);
-                    DependencyService.Get<ISQLite>().UpdatePost(bookmarkid, imageH, "LatestPost");
+                    bookmarkModel.isBookmark = bookmarkImageH;
+                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(bookmarkid, bookmarkImageH);
+                    DependencyService.Get<ISQLite>().UpdatePost(bookmarkid, bookmarkImageH, "LatestPost");
                     DependencyService.Get<ISQLite>().InsertBookmark(bookmarkModel);
                     // Global.RecipeList is also updated so a rebind after paging shows the new
                     // bookmark state without reading the database again.
                     var model = Global.RecipeList.FirstOrDefault(x => x.id == bookmarkid);
                     if (model != null)
-                        model.isBookmark = imageH;
+                        model.isBookmark = bookmarkImageH;
                 }
                 else
                 {
-                    arg.Source = image;
+                    arg.Source = bookmarkImage;
                     TostMessage("Remove From Bookmark");
-                    bookmarkModel.isBookmark = image;
-                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(bookmarkid, image);
-                    DependencyService.Get<ISQLite>().UpdatePost(bookmarkid, image, "LatestPost");
+                    bookmarkModel.isBookmark = bookmarkImage;
+                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(bookmarkid, bookmarkImage);
+                    DependencyService.Get<ISQLite>().UpdatePost(bookmarkid, bookmarkImage, "LatestPost");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bookmarkModel);
                     var model = Global.RecipeList.FirstOrDefault(x => x.id == bookmarkid);
                     if (model != null)
-                        model.isBookmark = image;
+                        model.isBookmark = bookmarkImage;
                 }
             }
             else

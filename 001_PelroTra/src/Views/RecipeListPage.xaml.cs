@@ -28,8 +28,8 @@ namespace PelroTra.Views
         /// </summary>
         public static int CategoryId;
         public readonly string Name;
-        public const string image = "Bookmark.png";
-        public const string imageH = "Bookmark_H.png";
+        public const string bookmarkImage = "Bookmark.png";
+        public const string bookmarkImageH = "Bookmark_H.png";
         private string SearchText { get; set; }
         public int PageNumber = 1;
         public GetPostModel Recipe;
@@ -155,52 +155,52 @@ namespace PelroTra.Views
                 };
                 // Bookmark.png means the recipe is not bookmarked yet, so this branch adds it. Any
                 // other source removes it.
-                if (imgVar.File == image)
+                if (imgVar.File == bookmarkImage)
                 {
-                    img.Source = imageH;
+                    img.Source = bookmarkImageH;
                     TostMessage("Added to Bookmark");
-                    bookmark.isBookmark = imageH;
+                    bookmark.isBookmark = bookmarkImageH;
                     // The state is written to SQLite first, then mirrored into RecipesList and the
                     // global cache. Without the mirroring, the next BindData or a new page would
                     // show the old icon.
-                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, imageH);
+                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImageH);
 
 
-                    DependencyService.Get<ISQLite>().UpdatePost(id, imageH, "PostsByCategory");
+                    DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "PostsByCategory");
 
                     DependencyService.Get<ISQLite>().InsertBookmark(bookmark);
 
 
                     PostsByCategoryModel recipeFeatured = RecipesList.FirstOrDefault(x => x.id == id);
                     if (recipeFeatured != null)
-                        recipeFeatured.isBookmark = imageH;
+                        recipeFeatured.isBookmark = bookmarkImageH;
 
                     PostsByCategoryModel recipeMain = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
                     if (recipeMain != null)
-                        recipeMain.isBookmark = imageH;
+                        recipeMain.isBookmark = bookmarkImageH;
 
 
                 }
                 else
                 {
-                    img.Source = image;
+                    img.Source = bookmarkImage;
                     TostMessage("Remove From Bookmark");
-                    bookmark.isBookmark = image;
-                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, image);
+                    bookmark.isBookmark = bookmarkImage;
+                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImage);
 
 
-                    DependencyService.Get<ISQLite>().UpdatePost(id, image, "PostsByCategory");
+                    DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "PostsByCategory");
 
 
                     DependencyService.Get<ISQLite>().DeleteBookmark(bookmark);
 
                     PostsByCategoryModel recipeFeatured = RecipesList.FirstOrDefault(x => x.id == id);
                     if (recipeFeatured != null)
-                        recipeFeatured.isBookmark = image;
+                        recipeFeatured.isBookmark = bookmarkImage;
 
                     PostsByCategoryModel recipeMain = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
                     if (recipeMain != null)
-                        recipeMain.isBookmark = image;
+                        recipeMain.isBookmark = bookmarkImage;
                 }
 
             }

@@ -21,8 +21,8 @@ namespace PelroTra.Views
         private string SearchText { get; set; }
         public static int CategoryId;
 
-        public const string image = "Bookmark.png";
-        public const string imageH = "Bookmark_H.png";
+        public const string bookmarkImage = "Bookmark.png";
+        public const string bookmarkImageH = "Bookmark_H.png";
 
         public int PageNumber = 1;
         public GetPostModel Recipe;
@@ -164,47 +164,47 @@ namespace PelroTra.Views
                 };
                 // Whether the recipe is bookmarked is judged only by the file name of the image
                 // currently shown. Adding bookmarks it and the other branch removes the bookmark.
-                if (s.File == image)
+                if (s.File == bookmarkImage)
                 {
-                    control.Source = imageH;
+                    control.Source = bookmarkImageH;
                     TostMessage("Added to Bookmark");
-                    bookmark.isBookmark = imageH;
+                    bookmark.isBookmark = bookmarkImageH;
                     // The bookmark flag is written to storage in several places and then copied
                     // into both in-memory lists. This keeps the search results and the shared
                     // category list in step with the database.
-                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, imageH);
-                    DependencyService.Get<ISQLite>().UpdatePost(id, imageH, "PostsByCategory");
+                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImageH);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "PostsByCategory");
                     DependencyService.Get<ISQLite>().InsertBookmark(bookmark);
 
                     var postList = RecipesList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
                     if (postList != null)
                     {
-                        postList.isBookmark = imageH;
+                        postList.isBookmark = bookmarkImageH;
                     }
                     var singleList = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
                     if (singleList != null)
                     {
-                        singleList.isBookmark = imageH;
+                        singleList.isBookmark = bookmarkImageH;
                     }
                 }
                 else
                 {
-                    control.Source = image;
+                    control.Source = bookmarkImage;
                     TostMessage("Remove From Bookmark");
-                    bookmark.isBookmark = image;
-                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, image);
-                    DependencyService.Get<ISQLite>().UpdatePost(id, image, "PostsByCategory");
+                    bookmark.isBookmark = bookmarkImage;
+                    DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImage);
+                    DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "PostsByCategory");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bookmark);
 
                     var postList = RecipesList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
                     if (postList != null)
                     {
-                        postList.isBookmark = image;
+                        postList.isBookmark = bookmarkImage;
                     }
                     var singleList = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
                     if (singleList != null)
                     {
-                        singleList.isBookmark = image;
+                        singleList.isBookmark = bookmarkImage;
                     }
                 }
             }

@@ -22,8 +22,8 @@ namespace PelroTra.Views
 
 		private string pageName;
 
-		public const string image = "Bookmark.png";
-		public const string imageH = "Bookmark_H.png";
+		public const string bookmarkImage = "Bookmark.png";
+		public const string bookmarkImageH = "Bookmark_H.png";
 
 		public GetPostModel Recipe;
 		public GetPostModelApi RecipeApi;
@@ -182,38 +182,38 @@ namespace PelroTra.Views
 				// The image shown decides the toggle direction. Plain adds the bookmark and the
 				// highlighted one removes it. The shared Global.RecipeList entry is updated too,
 				// so a new search shows the same state.
-				if (filesource.File == image)
+				if (filesource.File == bookmarkImage)
 				{
-					sender.Source = imageH;
+					sender.Source = bookmarkImageH;
 					TostMessage("Added to Bookmark");
-					model.isBookmark = imageH;
+					model.isBookmark = bookmarkImageH;
 
 					// The bookmark state is written to the latest table, the cached post and the
 					// bookmark table together so they stay in agreement.
-					DependencyService.Get<ISQLite>().UpdateLatestBookmark(itemid, imageH);
-					DependencyService.Get<ISQLite>().UpdatePost(itemid, imageH, "LatestPost");
+					DependencyService.Get<ISQLite>().UpdateLatestBookmark(itemid, bookmarkImageH);
+					DependencyService.Get<ISQLite>().UpdatePost(itemid, bookmarkImageH, "LatestPost");
 					DependencyService.Get<ISQLite>().InsertBookmark(model);
 
 					var Mainitem = Global.RecipeList.FirstOrDefault(x => x.id == itemid);
 					if (Mainitem != null)
 					{
-						Mainitem.isBookmark = imageH;
+						Mainitem.isBookmark = bookmarkImageH;
 					}
 				}
 				else
 				{
-					sender.Source = image;
+					sender.Source = bookmarkImage;
 					TostMessage("Remove From Bookmark");
-					model.isBookmark = image;
+					model.isBookmark = bookmarkImage;
 
-					DependencyService.Get<ISQLite>().UpdateLatestBookmark(itemid, image);
-					DependencyService.Get<ISQLite>().UpdatePost(itemid, image, "LatestPost");
+					DependencyService.Get<ISQLite>().UpdateLatestBookmark(itemid, bookmarkImage);
+					DependencyService.Get<ISQLite>().UpdatePost(itemid, bookmarkImage, "LatestPost");
 					DependencyService.Get<ISQLite>().DeleteBookmark(model);
 
 					var Mainitem = Global.RecipeList.FirstOrDefault(x => x.id == itemid);
 					if(Mainitem!=null)
 					{
-						Mainitem.isBookmark = image;
+						Mainitem.isBookmark = bookmarkImage;
 					}
 				}
 			}
