@@ -338,7 +338,7 @@ namespace PelroTra.Droid
 
         #region LatestPost
 
-        public bool IsLatesPostExists(int latestPostId)
+        public bool IsLatestPostExists(int latestPostId)
         {
 
             var Query = "SELECT * FROM LatestPost WHERE latestPostId =" + latestPostId.ToString();
@@ -368,7 +368,7 @@ namespace PelroTra.Droid
                 // If exists update else insert 
                 var Querysave = "";
                 // Insert when the latestPostId is new, otherwise refresh the row.
-                if (!IsLatesPostExists(getLatestPostModel.latestPostId))
+                if (!IsLatestPostExists(getLatestPostModel.latestPostId))
                 {
                     Querysave = "INSERT INTO LatestPost (latestPostId,title,excerpt,featuredImage,viewsCount,isBookmark)VALUES(@latestPostId,@title,@excerpt,@featuredImage,@viewsCount,@isBookmark);";
                     int result = con.Execute(Querysave, getLatestPostModel.latestPostId, getLatestPostModel.title, getLatestPostModel.excerpt, getLatestPostModel.featuredImage, getLatestPostModel.viewsCount, getLatestPostModel.isBookmark);

@@ -203,12 +203,12 @@ namespace PelroTra.Models
 
         public static double GetDatabaseVersion()
         {
-            double retun = 0;
+            double version = 0;
             try
             {
                 var info = DependencyService.Get<ISQLite>().GetVersionInfo();
                 if (info != null)
-                    retun = info.Version;
+                    version = info.Version;
             }
             catch (SQLite.SQLiteException ex)
             {
@@ -220,7 +220,7 @@ namespace PelroTra.Models
                     DependencyService.Get<ISQLite>().CreateVersionTable();
                 }
             }
-            return retun;
+            return version;
         }
 
         public static void UpgradeDB()

@@ -171,7 +171,7 @@ namespace PelroTra.Views
                 if(model.tableName == "LatestPost")
                 {
                     data.Source = bookmarkImage;
-                    TostMessage("Remove From Bookmark");
+                    ToastMessage("Remove From Bookmark");
 
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, "Bookmark.png");
                     DependencyService.Get<ISQLite>().UpdatePost(recipeId, "Bookmark.png", "LatestPost");
@@ -185,7 +185,7 @@ namespace PelroTra.Views
                 if (model.tableName == "PostsByCategory")
                 {
                     data.Source = bookmarkImage;
-                    TostMessage("Remove From Bookmark");
+                    ToastMessage("Remove From Bookmark");
 
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(recipeId, "Bookmark.png");
                     DependencyService.Get<ISQLite>().UpdatePost(recipeId, "Bookmark.png", "PostsByCategory");
@@ -234,7 +234,7 @@ namespace PelroTra.Views
                 Global.ClosePopup();
             }      
         }        
-        public static void TostMessage(string message)
+        public static void ToastMessage(string message)
         {
             Toast.MakeText(Android.App.Application.Context, message, ToastLength.Short).Show();
         }
@@ -258,7 +258,7 @@ namespace PelroTra.Views
             bool result = false;
             if (await GetRecipeData(id, postId))
             {
-                LoadAdd();                
+                ShowAd();                
                 await Navigation.PushAsync(new RecipePage(Recipe, pageName, tableName));
                 result = true;
             }
@@ -269,7 +269,7 @@ namespace PelroTra.Views
             return result;
         }
 
-        public async Task LoadAdd()
+        public async Task ShowAd()
         {
             await Task.Run(async () =>
             {

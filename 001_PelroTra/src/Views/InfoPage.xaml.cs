@@ -95,7 +95,7 @@ namespace PelroTra.Views
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, bookmarkImageH);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "LatestPost");
                     DependencyService.Get<ISQLite>().InsertBookmark(bm);
-                    TostMessage("Added to Bookmark");
+                    ToastMessage("Added to Bookmark");
                     var rel = Global.RecipeList.FirstOrDefault(x => x.id == id);
                     if (rel != null)
                     {
@@ -110,7 +110,7 @@ namespace PelroTra.Views
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, bookmarkImage);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "LatestPost");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bm);
-                    TostMessage("Remove from Bookmark");
+                    ToastMessage("Remove from Bookmark");
                     var rel = Global.RecipeList.FirstOrDefault(x => x.id == id);
                     if (rel != null)
                     {
@@ -131,7 +131,7 @@ namespace PelroTra.Views
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImageH);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "PostsByCategory");
                     DependencyService.Get<ISQLite>().InsertBookmark(bm);
-                    TostMessage("Added to Bookmark");
+                    ToastMessage("Added to Bookmark");
                     var rel = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
                     if (rel != null)
                     {
@@ -146,7 +146,7 @@ namespace PelroTra.Views
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImage);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "PostsByCategory");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bm);
-                    TostMessage("Remove from Bookmark");
+                    ToastMessage("Remove from Bookmark");
                     var rel = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
                     if (rel != null)
                     {
@@ -164,7 +164,7 @@ namespace PelroTra.Views
         /// <summary>
         /// This calls the Android Toast directly and needs the Android assemblies at build time.
         /// </summary>
-        public static void TostMessage(string message)
+        public static void ToastMessage(string message)
         {
             Android.Widget.Toast.MakeText(Android.App.Application.Context, message, Android.Widget.ToastLength.Short).Show();
         }

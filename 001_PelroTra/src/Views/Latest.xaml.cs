@@ -140,7 +140,7 @@ namespace PelroTra.Views
                 if (File.File == bookmarkImage)
                 {
                     arg.Source = bookmarkImageH;
-                    TostMessage("Added to Bookmark");
+                    ToastMessage("Added to Bookmark");
                     bookmarkModel.isBookmark = bookmarkImageH;
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(bookmarkid, bookmarkImageH);
                     DependencyService.Get<ISQLite>().UpdatePost(bookmarkid, bookmarkImageH, "LatestPost");
@@ -154,7 +154,7 @@ namespace PelroTra.Views
                 else
                 {
                     arg.Source = bookmarkImage;
-                    TostMessage("Remove From Bookmark");
+                    ToastMessage("Remove From Bookmark");
                     bookmarkModel.isBookmark = bookmarkImage;
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(bookmarkid, bookmarkImage);
                     DependencyService.Get<ISQLite>().UpdatePost(bookmarkid, bookmarkImage, "LatestPost");
@@ -181,7 +181,7 @@ namespace PelroTra.Views
             Global.ClosePopup();
         }
 
-        public static void TostMessage(string message) => Android.Widget.Toast.MakeText(Android.App.Application.Context, message, Android.Widget.ToastLength.Short).Show();
+        public static void ToastMessage(string message) => Android.Widget.Toast.MakeText(Android.App.Application.Context, message, Android.Widget.ToastLength.Short).Show();
 
         public async Task MessageBoxNoInternet()
         {
@@ -192,7 +192,7 @@ namespace PelroTra.Views
         {
             if (await GetRecipeData(id, postId) == true)
             {
-                LoadAdd();
+                ShowAd();
                 NavigateToPage(new RecipePage(Recipe, pageName, Global.LatestName));
                 return true;
             }
@@ -341,7 +341,7 @@ namespace PelroTra.Views
                     {
                         BindData();
                     });
-                    LoadAdd();
+                    ShowAd();
                 }
                 else
                 {
@@ -356,7 +356,7 @@ namespace PelroTra.Views
             }
         }
 
-        public async Task LoadAdd()
+        public async Task ShowAd()
         {
             // ShowAd is marshalled to the main thread because the interstitial is shown from UI
             // code.

@@ -158,7 +158,7 @@ namespace PelroTra.Views
                 if (imgVar.File == bookmarkImage)
                 {
                     img.Source = bookmarkImageH;
-                    TostMessage("Added to Bookmark");
+                    ToastMessage("Added to Bookmark");
                     bookmark.isBookmark = bookmarkImageH;
                     // The state is written to SQLite first, then mirrored into RecipesList and the
                     // global cache. Without the mirroring, the next BindData or a new page would
@@ -184,7 +184,7 @@ namespace PelroTra.Views
                 else
                 {
                     img.Source = bookmarkImage;
-                    TostMessage("Remove From Bookmark");
+                    ToastMessage("Remove From Bookmark");
                     bookmark.isBookmark = bookmarkImage;
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImage);
 
@@ -220,7 +220,7 @@ namespace PelroTra.Views
             Global.ClosePopup();
         }
 
-        public static void TostMessage(string message)
+        public static void ToastMessage(string message)
         {
             Android.Widget.Toast.MakeText(Android.App.Application.Context, message, Android.Widget.ToastLength.Short).Show();
         }
@@ -243,7 +243,7 @@ namespace PelroTra.Views
         {
             if (await GetRecipeData(id, postId))
             {
-                LoadAdd();
+                ShowAd();
                 await Navigation.PushAsync(new RecipePage(Recipe, pageName, Global.PostByCatName));
                 return true;
             }
@@ -367,7 +367,7 @@ namespace PelroTra.Views
                         BindData();
                     });
                     // An interstitial ad is requested on every successful forward page change.
-                    LoadAdd();
+                    ShowAd();
                 }
                 else
                 {
@@ -381,7 +381,7 @@ namespace PelroTra.Views
             }
         }
 
-        public async Task LoadAdd()
+        public async Task ShowAd()
         {
             await Task.Run(async () =>
             {

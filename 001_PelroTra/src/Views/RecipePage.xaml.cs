@@ -151,11 +151,11 @@ namespace PelroTra.Views
         private async void IBtn_Clicked(object sender, EventArgs e)
         {
             // The ad call is not awaited, so the info popup is pushed without waiting for the ad.
-            LoadAdd();
+            ShowAd();
             await PopupNavigation.Instance.PushAsync(new InfoPage(Recipe, youtubeId, Table));
         }
 
-        public async Task LoadAdd()
+        public async Task ShowAd()
         {
             await Task.Run(async () =>
             {

@@ -167,7 +167,7 @@ namespace PelroTra.Views
                 if (s.File == bookmarkImage)
                 {
                     control.Source = bookmarkImageH;
-                    TostMessage("Added to Bookmark");
+                    ToastMessage("Added to Bookmark");
                     bookmark.isBookmark = bookmarkImageH;
                     // The bookmark flag is written to storage in several places and then copied
                     // into both in-memory lists. This keeps the search results and the shared
@@ -190,7 +190,7 @@ namespace PelroTra.Views
                 else
                 {
                     control.Source = bookmarkImage;
-                    TostMessage("Remove From Bookmark");
+                    ToastMessage("Remove From Bookmark");
                     bookmark.isBookmark = bookmarkImage;
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImage);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "PostsByCategory");
@@ -227,7 +227,7 @@ namespace PelroTra.Views
             bool isPostRetrived = await GetRecipeData(id, postId);
             if (isPostRetrived)
             {
-                LoadAdd();
+                ShowAd();
                 await Navigation.PushAsync(new RecipePage(Recipe, pageName,Models.Global.PostByCatName));
                 return true;
             }
@@ -350,7 +350,7 @@ namespace PelroTra.Views
                     {
                         BindSearch();
                     });
-                    LoadAdd();
+                    ShowAd();
                 }
             }
             catch (Exception ex)
@@ -358,7 +358,7 @@ namespace PelroTra.Views
                 await DisplayAlert("Something Wrong", ex.Message, "Ok");
             }
         }
-        public async Task LoadAdd()
+        public async Task ShowAd()
         {
             await Task.Run(async () =>
             {
@@ -375,7 +375,7 @@ namespace PelroTra.Views
                 });
             });
         }
-        public static void TostMessage(string message)
+        public static void ToastMessage(string message)
         {
             Android.Widget.Toast.MakeText(Android.App.Application.Context, message, Android.Widget.ToastLength.Short).Show();
         }

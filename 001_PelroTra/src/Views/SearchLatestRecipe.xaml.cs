@@ -185,7 +185,7 @@ namespace PelroTra.Views
 				if (filesource.File == bookmarkImage)
 				{
 					sender.Source = bookmarkImageH;
-					TostMessage("Added to Bookmark");
+					ToastMessage("Added to Bookmark");
 					model.isBookmark = bookmarkImageH;
 
 					// The bookmark state is written to the latest table, the cached post and the
@@ -203,7 +203,7 @@ namespace PelroTra.Views
 				else
 				{
 					sender.Source = bookmarkImage;
-					TostMessage("Remove From Bookmark");
+					ToastMessage("Remove From Bookmark");
 					model.isBookmark = bookmarkImage;
 
 					DependencyService.Get<ISQLite>().UpdateLatestBookmark(itemid, bookmarkImage);
@@ -242,7 +242,7 @@ namespace PelroTra.Views
 			{
 				// An interstitial ad is shown only when the recipe was found, just before
 				// navigating to it.
-				LoadAdd();
+				ShowAd();
 				await Navigation.PushAsync(new RecipePage(Recipe, pageName, Global.LatestName));
 				return true;
 			}
@@ -391,7 +391,7 @@ namespace PelroTra.Views
 					}
 					PageNumber--;
 					await Task.Run(async () => { BindSearch(); });
-					LoadAdd();
+					ShowAd();
 				}
 				else
 				{
@@ -404,7 +404,7 @@ namespace PelroTra.Views
 			}
 		}
 
-		public async Task LoadAdd()
+		public async Task ShowAd()
 		{
 			await Task.Run(async () =>
 			{
@@ -423,7 +423,7 @@ namespace PelroTra.Views
 		}
 		#endregion
 
-		public static void TostMessage(string message)
+		public static void ToastMessage(string message)
 		{
 			Android.Widget.Toast.MakeText(Android.App.Application.Context, message, ToastLength.Short).Show();
 		}

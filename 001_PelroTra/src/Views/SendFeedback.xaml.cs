@@ -17,7 +17,7 @@ namespace PelroTra.Views
     public partial class SendFeedback : PopupPage
     {
         public bool Value;
-        public string IpAdress;
+        public string IpAddress;
 
         public SendFeedback()
         {
@@ -28,11 +28,11 @@ namespace PelroTra.Views
         {
             var host = Dns.GetHostEntry(Dns.GetHostName());
             // Takes the first address the host resolves to, which may be IPv6 or loopback; if
-            // none, IpAdress keeps its previous value, null on first use.
+            // none, IpAddress keeps its previous value, null on first use.
             IPAddress address = Dns.GetHostAddresses(Dns.GetHostName()).FirstOrDefault();
             if (address != null)
             {
-                IpAdress = address.ToString();
+                IpAddress = address.ToString();
             }
         }
 
@@ -44,7 +44,7 @@ namespace PelroTra.Views
             {
                 string message = FeedBack.Text;
                 string appname = "PelrotraRecipesHindi";
-                return await Sendfeedback(message, appname, IpAdress);
+                return await Sendfeedback(message, appname, IpAddress);
             }
             return null;
         }
@@ -105,7 +105,7 @@ namespace PelroTra.Views
             }
         }
 
-        public async Task<ApiProperty> Sendfeedback(string message, string appname, string IpAdress)
+        public async Task<ApiProperty> Sendfeedback(string message, string appname, string IpAddress)
         {
             var client = new RestClient(Environment.GetEnvironmentVariable("FEEDBACK_API_URL") ?? "https://feedback.example");
             var request = new RestRequest((Environment.GetEnvironmentVariable("FEEDBACK_API_URL") ?? "https://feedback.example") + "/api/feedback");
@@ -113,7 +113,7 @@ namespace PelroTra.Views
             request.AddParameter("secret", "<feedback-secret>");
             request.AddParameter("message", message);
             request.AddParameter("appname", appname);
-            request.AddParameter("ip", IpAdress);
+            request.AddParameter("ip", IpAddress);
             // Awaited, so the calling thread stays free while the request runs.
             IRestResponse response = await client.ExecuteAsync(request);
             if (!string.IsNullOrEmpty(response.ErrorMessage))
