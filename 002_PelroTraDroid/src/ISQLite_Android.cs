@@ -76,7 +76,7 @@ namespace PelroTra.Droid
         /// <summary>
         /// True when a Category row already has this Id.
         /// </summary>
-        public bool IsChannelExisting(int Id)
+        public bool IsCategoryExisting(int Id)
         {
 
             var Query = " SELECT * FROM Category WHERE Id =" + Id.ToString();
@@ -109,7 +109,7 @@ namespace PelroTra.Droid
                 // To Check the Id 
                 // If exists update else insert 
                 var Querysave = "";
-                if (!IsChannelExisting(getCategoryModelApi.Id))
+                if (!IsCategoryExisting(getCategoryModelApi.Id))
                 {
                     Querysave = "INSERT INTO Category (Id,Name,Description,FeaturedImage) VALUES(@Id, @Name, @Description,@FeaturedImage);";
                     int result = con.Execute(Querysave, getCategoryModelApi.Id, getCategoryModelApi.Name, getCategoryModelApi.Description, getCategoryModelApi.FeaturedImage);
@@ -175,7 +175,7 @@ namespace PelroTra.Droid
             return con.FindWithQuery<PostsByCategoryModel>(Query);
         }
 
-        public bool IsCategoryByIdExist(int id)
+        public bool IsPostByCategoryExist(int id)
         {
             var Query = " SELECT * FROM PostsByCategory WHERE id =" + id.ToString();
 

@@ -60,10 +60,10 @@ namespace PelroTra.Classes
 		/// </summary>
 		protected override bool OnBackButtonPressed()
 		{
-            var sqlitedatabase = DependencyService.Get<ISQLite>().GetAppLike();
+            var like = DependencyService.Get<ISQLite>().GetAppLike();
             // The rating prompt shows once the like count reaches 6, unless the user chose never
             // to show it.
-            if (sqlitedatabase.IsNeverShow == false && sqlitedatabase.LikeCount >= 6)
+            if (like.IsNeverShow == false && like.LikeCount >= 6)
             {
                 PopupNavigation.Instance.PushAsync(new LikeAppPopUp());
             }

@@ -47,13 +47,13 @@ namespace PelroTra.Models
         #region PageSetting
         public static string GetImagePath(string url)
         {
-            string IMG = null;
-            string path2 = Path.GetFileName(url);
+            string imagePath = null;
+            string fileName = Path.GetFileName(url);
             // GIFs are returned as given and are never swapped for a thumbnail. The extension
             // check is case sensitive.
             if (Path.GetExtension(url) == ".gif")
             {
-                IMG = url;
+                imagePath = url;
             }
             else
             {
@@ -61,7 +61,7 @@ namespace PelroTra.Models
                 // it is mapped by exact URL before the folder rules run.
                 if(url == "http://recipesite.example/images/rasaj-kadhi-1.jpg")
                 {
-                    IMG = "https://recipesite.example/imgpst/featured/thumb/rasajh-thumbnail.jpg";
+                    imagePath = "https://recipesite.example/imgpst/featured/thumb/rasajh-thumbnail.jpg";
                 }
                 else
                 {
@@ -75,42 +75,42 @@ namespace PelroTra.Models
                     // applied twice without changing the result.
                     if (path == "https://recipesite.example/imgpst/featured" || path == "http://recipesite.example/imgpst/featured")
                     {
-                        IMG = "https://recipesite.example/imgpst/featured/thumb/" + path2;
+                        imagePath = "https://recipesite.example/imgpst/featured/thumb/" + fileName;
                     }
                     else if (path == "https://recipesite.example/imgpst/featured/thumb" || path == "http://recipesite.example/imgpst/featured/thumb")
                     {
-                        IMG = "https://recipesite.example/imgpst/featured/thumb/" + path2;
+                        imagePath = "https://recipesite.example/imgpst/featured/thumb/" + fileName;
                     }
                     else if (path == "https://recipesite.example/files" || path == "http://recipesite.example/files")
                     {
-                        IMG = "https://recipesite.example/files/small/" + path2;
+                        imagePath = "https://recipesite.example/files/small/" + fileName;
                     }
                     else if (path == "https://recipesite.example/files/small" || path == "http://recipesite.example/files/small")
                     {
-                        IMG = "https://recipesite.example/files/small/" + path2;
+                        imagePath = "https://recipesite.example/files/small/" + fileName;
                     }
                     else if (path == "https://recipesite.example/images" || path == "http://recipesite.example/images")
                     {
-                        IMG = "https://recipesite.example/images/thumb/" + path2;
+                        imagePath = "https://recipesite.example/images/thumb/" + fileName;
                     }
                     else if (path == "https://recipesite.example/images/thumb" || path == "http://recipesite.example/images/thumb")
                     {
-                        IMG = "https://recipesite.example/images/thumb/" + path2;
+                        imagePath = "https://recipesite.example/images/thumb/" + fileName;
                     }
                     else if (path == "https://mirrorsite.example/RS/images" || path == "http://mirrorsite.example/RS/images")
                     {
                         // Mirror images are mapped to the main site's full-size folder, not to a
                         // thumbnail.
-                        IMG = "https://recipesite.example/images/" + path2;
+                        imagePath = "https://recipesite.example/images/" + fileName;
                     }
                     else
                     {
                         // Unknown hosts and folders are returned unchanged.
-                        IMG = url;
+                        imagePath = url;
                     }
                 }
             }
-            return IMG;
+            return imagePath;
         }
 
         public static void ClosePopup()
@@ -147,10 +147,10 @@ namespace PelroTra.Models
                 if (current == NetworkAccess.Internet || profiles.Contains(ConnectionProfile.WiFi))
                 {
                     string packageName = AppInfo.PackageName;
-                    Uri uri1 = new Uri((Environment.GetEnvironmentVariable("STORE_URL") ?? "https://play.google.com") + "/store/apps/details?id=" + packageName + "&hl=en");
+                    Uri uri = new Uri((Environment.GetEnvironmentVariable("STORE_URL") ?? "https://play.google.com") + "/store/apps/details?id=" + packageName + "&hl=en");
                     using (HttpClient client = new HttpClient())
                     {
-                        using (HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, uri1))
+                        using (HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, uri))
                         {
                             request.Headers.TryAddWithoutValidation("Accept", "text/html");
                             request.Headers.TryAddWithoutValidation("User-Agent", "Mozilla/5.0 (Windows NT 6.2; WOW64; rv:19.0) Gecko/20100101 Firefox/19.0");
@@ -165,10 +165,10 @@ namespace PelroTra.Models
                                     response.EnsureSuccessStatusCode();
                                     string html = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                                     var rex = new Regex("(?<=\"htlgb\">)(\\d{1,3}\\.\\d{1,3}\\.{0,1}\\d{0,3})(?=<\\/span>)", RegexOptions.Compiled);
-                                    MatchCollection version = rex.Matches(html);
+                                    MatchCollection matches = rex.Matches(html);
                                     // Only the first match is used. If none is found, the value
                                     // stays "Unknown" and no popup is shown.
-                                    string value = version.Count > 0 ? version[0].Value : "Unknown";
+                                    string value = matches.Count > 0 ? matches[0].Value : "Unknown";
                                     if (value != "Unknown")
                                     {
                                         // This is a plain string comparison, not an ordering, so

@@ -24,8 +24,8 @@ namespace PelroTra.ViewModel
 		/// </summary>
 		public const int ScrollPageSize = 16;
 		private Command<int> _selectCategoryCommand;
-		private ObservableCollection<GetCategoryModel> _getCategoryModels;
-		private ObservableCollection<GetCategoryModel> NextPageExist;
+		private ObservableCollection<GetCategoryModel> _categoryModels;
+		private ObservableCollection<GetCategoryModel> NextPage;
 
 		public ICommand BackCommand { get; }
 		public ICommand NextCommand { get; }
@@ -34,11 +34,11 @@ namespace PelroTra.ViewModel
 		{
 			get
 			{
-				return _getCategoryModels;
+				return _categoryModels;
 			}
 			set
 			{
-				_getCategoryModels = value; OnPropertyChanged();
+				_categoryModels = value; OnPropertyChanged();
 			}
 		}
 
@@ -84,12 +84,12 @@ namespace PelroTra.ViewModel
 				// page, Next leaves the view and PageNumber unchanged. With 40 categories, page 3
 				// holds 8 and page 4 holds none.
 				PageNumber++;
-				NextPageExist = new ObservableCollection<GetCategoryModel>(Global
+				NextPage = new ObservableCollection<GetCategoryModel>(Global
 					.CategoryList
 					.Skip((PageNumber - 1) * ScrollPageSize)
 					.Take(ScrollPageSize).ToList());
 
-				if (NextPageExist.Count > 0)
+				if (NextPage.Count > 0)
 				{
 					// Builds the same slice as NextPageExist. The whole collection is replaced,
 					// not mutated, so the setter raises PropertyChanged and the bound view

@@ -34,7 +34,7 @@ namespace PelroTra.Views
         public const string bookmarkImage = "Bookmark.png";
         public const string bookmarkImageH = "Bookmark_H.png";
         string pageName;
-        List<BookmarkModel> NextPageExist = null;
+        List<BookmarkModel> NextPage = null;
 
         public Bookmark()
         {
@@ -384,9 +384,9 @@ namespace PelroTra.Views
             try
             {
                 PageNumber += 1;                
-                NextPageExist = bookmarkModels.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
+                NextPage = bookmarkModels.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
 
-                if (NextPageExist.Count() > 0)
+                if (NextPage.Count() > 0)
                 {
                     PageNumber += 1;
                     var next = bookmarkModels.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();

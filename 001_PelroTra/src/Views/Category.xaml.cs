@@ -28,7 +28,7 @@ namespace PelroTra.Views
         public List<GetPostsByCategoryModelApi> RecipesListApi;
         public static List<GetCategoryModelApi> CategoryListApi;
         public Action<ContentPage> PushPage;
-        private List<GetCategoryModel> NextPageExist;
+        private List<GetCategoryModel> NextPage;
 
         public Category()
         {
@@ -110,26 +110,26 @@ namespace PelroTra.Views
                     {
 
                         
-                        CategoryControl Recore = new CategoryControl(item.Id)
+                        CategoryControl categoryControl = new CategoryControl(item.Id)
                         {
                             Image= Global.GetImagePath(item.FeaturedImage),
                             TitleText = item.Name,
                             DescText = item.Description,                            
                         };
-                        Recore.OnCategoryClick += CategoryControl_OnCategoryClick2;
+                        categoryControl.OnCategoryClick += CategoryControl_OnCategoryClick;
                        
-                        stackCategory.Children.Add(Recore);
+                        stackCategory.Children.Add(categoryControl);
                     });
                 });
             });
         }
 
-        private void CategoryControl_OnCategoryClick2(int id)
+        private void CategoryControl_OnCategoryClick(int id)
         {
             
             // The id comes from a control built from this same list.
-            GetCategoryModel val = Global.CategoryList.FirstOrDefault(p => p.Id == id);
-            PageName = val.Name;
+            GetCategoryModel category = Global.CategoryList.FirstOrDefault(p => p.Id == id);
+            PageName = category.Name;
             
             NavigateToPage(new RecipeListPage(id, PageName));
 
@@ -181,8 +181,8 @@ namespace PelroTra.Views
             {
                 // This moves to the requested page and checks that it holds at least one item.
                 PageNumber++;
-                NextPageExist = Global.CategoryList.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
-                if (NextPageExist.Count > 0)
+                NextPage = Global.CategoryList.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
+                if (NextPage.Count > 0)
                 {
                     // This probes the page after the new one only to set Next's state. The value
                     // is undone below before binding. With 25 categories, moving to page 2 probes

@@ -29,7 +29,7 @@ namespace PelroTra.Views
         public static List<GetLatestPostModel> RecipeListPage;
         public static List<GetPostsLatestModelApi> RecipeListApi;
         public Action<ContentPage> PushPage;
-        private List<GetLatestPostModel> NextPageExist;
+        private List<GetLatestPostModel> NextPage;
 
         public Latest()
         {
@@ -105,10 +105,10 @@ namespace PelroTra.Views
                         recipeControl.DescText = item.excerpt;
                         recipeControl.OnRecipeClick += RecipeControl_OnRecipeClick;
 
-                        Image image1 = (Image)recipeControl.FindByName("imgBookmark");
+                        Image imgBookmark = (Image)recipeControl.FindByName("imgBookmark");
                         // The bookmark image carries the recipe id as text in ClassId, and the
                         // bookmark handler parses it back with Convert.ToInt32 to find the recipe.
-                        image1.ClassId = item.id.ToString();
+                        imgBookmark.ClassId = item.id.ToString();
                         recipeControl.OnBookmarkClick += RecipeControl_OnBookmarkClick;
                         stackRecipe.Children.Add(recipeControl);
                     });
@@ -119,35 +119,35 @@ namespace PelroTra.Views
         private void RecipeControl_OnBookmarkClick(object arg1, EventArgs arg2)
         {
             var arg = (Image)arg1;
-            int bookmarkid = Convert.ToInt32(arg.ClassId);
+            int recipeId = Convert.ToInt32(arg.ClassId);
 
             // Only the current page is searched, so a bookmark tap matches only when its id is in
             // RecipeListPage, which BindData keeps in step with PageNumber.
-            var rsc = RecipeListPage.FirstOrDefault(p => p.id == bookmarkid);
-            if (rsc.featuredImage != null)
+            var recipe = RecipeListPage.FirstOrDefault(p => p.id == recipeId);
+            if (recipe.featuredImage != null)
             {
-                FileImageSource File = (FileImageSource)arg.Source;
+                FileImageSource source = (FileImageSource)arg.Source;
                 BookmarkModel bookmarkModel = new BookmarkModel()
                 {
                     tableName = Global.LatestName,
-                    recipeId = bookmarkid,
-                    title = rsc.title,
-                    excerpt = rsc.excerpt,
-                    featuredImage = rsc.featuredImage,
+                    recipeId = recipeId,
+                    title = recipe.title,
+                    excerpt = recipe.excerpt,
+                    featuredImage = recipe.featuredImage,
                 };
                 // The image currently shown decides the direction: the plain icon means the recipe
                 // is not yet bookmarked, so it is added; any other source removes it.
-                if (File.File == bookmarkImage)
+                if (source.File == bookmarkImage)
                 {
                     arg.Source = bookmarkImageH;
                     ToastMessage("Added to Bookmark");
                     bookmarkModel.isBookmark = bookmarkImageH;
-                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(bookmarkid, bookmarkImageH);
-                    DependencyService.Get<ISQLite>().UpdatePost(bookmarkid, bookmarkImageH, "LatestPost");
+                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, bookmarkImageH);
+                    DependencyService.Get<ISQLite>().UpdatePost(recipeId, bookmarkImageH, "LatestPost");
                     DependencyService.Get<ISQLite>().InsertBookmark(bookmarkModel);
                     // Global.RecipeList is also updated so a rebind after paging shows the new
                     // bookmark state without reading the database again.
-                    var model = Global.RecipeList.FirstOrDefault(x => x.id == bookmarkid);
+                    var model = Global.RecipeList.FirstOrDefault(x => x.id == recipeId);
                     if (model != null)
                         model.isBookmark = bookmarkImageH;
                 }
@@ -156,10 +156,10 @@ namespace PelroTra.Views
                     arg.Source = bookmarkImage;
                     ToastMessage("Remove From Bookmark");
                     bookmarkModel.isBookmark = bookmarkImage;
-                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(bookmarkid, bookmarkImage);
-                    DependencyService.Get<ISQLite>().UpdatePost(bookmarkid, bookmarkImage, "LatestPost");
+                    DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, bookmarkImage);
+                    DependencyService.Get<ISQLite>().UpdatePost(recipeId, bookmarkImage, "LatestPost");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bookmarkModel);
-                    var model = Global.RecipeList.FirstOrDefault(x => x.id == bookmarkid);
+                    var model = Global.RecipeList.FirstOrDefault(x => x.id == recipeId);
                     if (model != null)
                         model.isBookmark = bookmarkImage;
                 }
@@ -313,8 +313,8 @@ namespace PelroTra.Views
                 // Probes the page after the current one; PageNumber is advanced first so the same
                 // Skip/Take formula can be reused. With 25 recipes and PageNumber 2 -> 3,
                 // Skip(20).Take(10) yields 5 items, so page 3 is shown.
-                NextPageExist = Global.RecipeList.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
-                if (NextPageExist.Count() != 0)
+                NextPage = Global.RecipeList.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
+                if (NextPage.Count() != 0)
                 {
                     // Temporarily steps one page further to decide whether Next stays enabled;
                     // with 25 recipes, page 4 skips 30 and is empty, so Next is disabled.

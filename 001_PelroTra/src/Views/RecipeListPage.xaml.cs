@@ -38,7 +38,7 @@ namespace PelroTra.Views
 
         public List<PostsByCategoryModel> RecipesListPage;
         public List<PostsByCategoryModel> RecipesList;
-        private List<PostsByCategoryModel> NextPageExist;
+        private List<PostsByCategoryModel> NextPage;
 
         public RecipeListPage(int categoryId, string name)
         {
@@ -143,7 +143,7 @@ namespace PelroTra.Views
             // Rows without a featured image are ignored, so their bookmark cannot be toggled.
             if (post.featured_image != null)
             {
-                FileImageSource imgVar = img.Source as FileImageSource;
+                FileImageSource source = img.Source as FileImageSource;
 
                 BookmarkModel bookmark = new BookmarkModel
                 {
@@ -155,7 +155,7 @@ namespace PelroTra.Views
                 };
                 // Bookmark.png means the recipe is not bookmarked yet, so this branch adds it. Any
                 // other source removes it.
-                if (imgVar.File == bookmarkImage)
+                if (source.File == bookmarkImage)
                 {
                     img.Source = bookmarkImageH;
                     ToastMessage("Added to Bookmark");
@@ -338,9 +338,9 @@ namespace PelroTra.Views
                 // The page is advanced tentatively, and it moves only if the target page has
                 // items.
                 PageNumber = PageNumber + 1;
-                NextPageExist = RecipesList.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
+                NextPage = RecipesList.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
 
-                if (NextPageExist.Count > 0)
+                if (NextPage.Count > 0)
                 {
                     // This peeks one page further to decide whether Next stays enabled, then steps
                     // back. With 25 recipes, going to page 3 peeks at page 4, finds it empty, and

@@ -26,7 +26,7 @@ namespace PelroTra.Views
         public List<PelrotraApi.GetPostsByCategoryModelApi> RecipesListApi;
         public static List<PelrotraApi.GetCategoryModelApi> CategoryListApi;
         private string SearchText { get; set; }
-        List<GetCategoryModel> NextPageExist = new List<GetCategoryModel>();
+        List<GetCategoryModel> NextPage = new List<GetCategoryModel>();
 
         public SearchCategory()
         {
@@ -134,7 +134,7 @@ namespace PelroTra.Views
                                 ctg.Image = Models.Global.GetImagePath(item.FeaturedImage);
                                 ctg.TitleText = item.Name;
                                 ctg.DescText = item.Description;
-                                ctg.OnCategoryClick += CategoryControl_OnCategoryClick2;
+                                ctg.OnCategoryClick += CategoryControl_OnCategoryClick;
                                 stackCategory.Children.Add(ctg);
                             });
                         }
@@ -142,13 +142,13 @@ namespace PelroTra.Views
                 });
             });
         }
-        private async void CategoryControl_OnCategoryClick2(int id)
+        private async void CategoryControl_OnCategoryClick(int id)
         {
 
             // Looks the id up in the full category list to get the title passed to the recipe
             // page.
-            GetCategoryModel Name = Models.Global.CategoryList.FirstOrDefault(p => p.Id == id);
-            PageName = Name.Name;
+            GetCategoryModel category = Models.Global.CategoryList.FirstOrDefault(p => p.Id == id);
+            PageName = category.Name;
             await Navigation.PushAsync(new RecipeListPage(id, PageName));
 
         }
@@ -204,9 +204,9 @@ namespace PelroTra.Views
                 PageNumber++;
                 // Advance to probe the next page. Net effect of this method is exactly one page
                 // forward when that page has items, otherwise PageNumber is restored.
-                NextPageExist = CategorySearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
+                NextPage = CategorySearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
 
-                if (NextPageExist.Count > 0)
+                if (NextPage.Count > 0)
                 {
                     // Step one page further to decide whether Next stays enabled after moving.
                     // Example: 25 matches on page 1, probe page 2 (items 10-19, 10 items), then

@@ -31,7 +31,7 @@ namespace PelroTra.Views
         public List<PostsByCategoryModel> RecipesListPage;
         public List<PostsByCategoryModel> RecipeSearchListPage;
         public List<PostsByCategoryModel> RecipesList;
-        private List<PostsByCategoryModel> NextPageExist;
+        private List<PostsByCategoryModel> NextPage;
         /// <summary>
         /// The list passed in holds every recipe of one category and is the only data the search
         /// filters.
@@ -150,21 +150,21 @@ namespace PelroTra.Views
         {
             var control = ((Image)arg1);
             int id = Convert.ToInt32(control.ClassId);
-            var p = RecipesListPage.FirstOrDefault(x => x.id == Convert.ToInt32(id));
-            if (p.featured_image != null)
+            var post = RecipesListPage.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+            if (post.featured_image != null)
             {
-                var s = (control.Source as FileImageSource);
+                var source = (control.Source as FileImageSource);
                 var bookmark = new BookmarkModel
                 {
                     tableName = Models.Global.PostByCatName,
                     recipeId =id,
-                    title = p.title,
-                    excerpt= p.excerpt,
-                    featuredImage =p.featured_image
+                    title = post.title,
+                    excerpt= post.excerpt,
+                    featuredImage =post.featured_image
                 };
                 // Whether the recipe is bookmarked is judged only by the file name of the image
                 // currently shown. Adding bookmarks it and the other branch removes the bookmark.
-                if (s.File == bookmarkImage)
+                if (source.File == bookmarkImage)
                 {
                     control.Source = bookmarkImageH;
                     ToastMessage("Added to Bookmark");
@@ -176,15 +176,15 @@ namespace PelroTra.Views
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "PostsByCategory");
                     DependencyService.Get<ISQLite>().InsertBookmark(bookmark);
 
-                    var postList = RecipesList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
-                    if (postList != null)
+                    var listPost = RecipesList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+                    if (listPost != null)
                     {
-                        postList.isBookmark = bookmarkImageH;
+                        listPost.isBookmark = bookmarkImageH;
                     }
-                    var singleList = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
-                    if (singleList != null)
+                    var globalPost = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+                    if (globalPost != null)
                     {
-                        singleList.isBookmark = bookmarkImageH;
+                        globalPost.isBookmark = bookmarkImageH;
                     }
                 }
                 else
@@ -196,15 +196,15 @@ namespace PelroTra.Views
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "PostsByCategory");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bookmark);
 
-                    var postList = RecipesList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
-                    if (postList != null)
+                    var listPost = RecipesList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+                    if (listPost != null)
                     {
-                        postList.isBookmark = bookmarkImage;
+                        listPost.isBookmark = bookmarkImage;
                     }
-                    var singleList = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
-                    if (singleList != null)
+                    var globalPost = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+                    if (globalPost != null)
                     {
-                        singleList.isBookmark = bookmarkImage;
+                        globalPost.isBookmark = bookmarkImage;
                     }
                 }
             }
@@ -212,8 +212,8 @@ namespace PelroTra.Views
 
         private async void RecipeControl_OnRecipeClick(int id, int postId)
         {
-            var recipeList = RecipesList.FirstOrDefault(p => p.post_id == postId && p.id == id);
-            pageName = recipeList.title;
+            var recipe = RecipesList.FirstOrDefault(p => p.post_id == postId && p.id == id);
+            pageName = recipe.title;
             // A loading popup covers the wait for the recipe and is closed once loading and
             // navigation have finished.
             await PopupNavigation.Instance.PushAsync(new LoadScreen(), true);
@@ -321,15 +321,15 @@ namespace PelroTra.Views
                 PageNumber += 1;
                 // Moves one page forward, then checks that page has items. For 25 matches, going
                 // from page 1 to 2 skips 10 and takes 10.
-                NextPageExist = RecipeSearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
-                if (NextPageExist.Count() > 0)
+                NextPage = RecipeSearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
+                if (NextPage.Count() > 0)
                 {
                     // Looks one more page ahead to decide whether Next stays enabled. For 25
                     // matches, page 3 skips 20 and finds 5, so Next stays on. For 20 matches it
                     // finds none, so Next is disabled.
                     PageNumber += 1;
-                    var nextCount = RecipeSearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
-                    if (nextCount.Count > 0)
+                    var nextList = RecipeSearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
+                    if (nextList.Count > 0)
                     {
                         NextBtn.IsEnabled = true;
                         BackBtn.IsEnabled = true;

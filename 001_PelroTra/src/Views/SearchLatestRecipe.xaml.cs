@@ -31,7 +31,7 @@ namespace PelroTra.Views
 		public static List<GetLatestPostModel> RecipeListPage;
 		public static List<GetLatestPostModel> RecipeSearchListPage;
 		public static List<GetPostsLatestModelApi> RecipeListApi;
-		private List<GetLatestPostModel> NextPageExist;
+		private List<GetLatestPostModel> NextPage;
 
 		private string SearchText { get; set; }
 		public int PageNumber = 1;
@@ -161,11 +161,11 @@ namespace PelroTra.Views
 		private void RecipeControl_OnBookmarkClick(object arg1, EventArgs arg2)
 		{
 			Image sender = arg1 as Image;
-			int itemid = Convert.ToInt32(sender.ClassId);
+			int recipeId = Convert.ToInt32(sender.ClassId);
 
 			// The lookup covers only the page on screen, because RecipeListPage is replaced on
 			// every rebind.
-			var item = RecipeListPage.FirstOrDefault(p => p.id == itemid);
+			var item = RecipeListPage.FirstOrDefault(p => p.id == recipeId);
 			if (item.featuredImage != null)
 			{
 				FileImageSource filesource = sender.Source as FileImageSource;
@@ -174,7 +174,7 @@ namespace PelroTra.Views
 				BookmarkModel model = new BookmarkModel
 				{
 					tableName = Global.LatestName,
-					recipeId = itemid,
+					recipeId = recipeId,
 					title = item.title,
 					excerpt = item.excerpt,
 					featuredImage = item.featuredImage
@@ -190,14 +190,14 @@ namespace PelroTra.Views
 
 					// The bookmark state is written to the latest table, the cached post and the
 					// bookmark table together so they stay in agreement.
-					DependencyService.Get<ISQLite>().UpdateLatestBookmark(itemid, bookmarkImageH);
-					DependencyService.Get<ISQLite>().UpdatePost(itemid, bookmarkImageH, "LatestPost");
+					DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, bookmarkImageH);
+					DependencyService.Get<ISQLite>().UpdatePost(recipeId, bookmarkImageH, "LatestPost");
 					DependencyService.Get<ISQLite>().InsertBookmark(model);
 
-					var Mainitem = Global.RecipeList.FirstOrDefault(x => x.id == itemid);
-					if (Mainitem != null)
+					var globalItem = Global.RecipeList.FirstOrDefault(x => x.id == recipeId);
+					if (globalItem != null)
 					{
-						Mainitem.isBookmark = bookmarkImageH;
+						globalItem.isBookmark = bookmarkImageH;
 					}
 				}
 				else
@@ -206,14 +206,14 @@ namespace PelroTra.Views
 					ToastMessage("Remove From Bookmark");
 					model.isBookmark = bookmarkImage;
 
-					DependencyService.Get<ISQLite>().UpdateLatestBookmark(itemid, bookmarkImage);
-					DependencyService.Get<ISQLite>().UpdatePost(itemid, bookmarkImage, "LatestPost");
+					DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, bookmarkImage);
+					DependencyService.Get<ISQLite>().UpdatePost(recipeId, bookmarkImage, "LatestPost");
 					DependencyService.Get<ISQLite>().DeleteBookmark(model);
 
-					var Mainitem = Global.RecipeList.FirstOrDefault(x => x.id == itemid);
-					if(Mainitem!=null)
+					var globalItem = Global.RecipeList.FirstOrDefault(x => x.id == recipeId);
+					if(globalItem!=null)
 					{
-						Mainitem.isBookmark = bookmarkImage;
+						globalItem.isBookmark = bookmarkImage;
 					}
 				}
 			}
@@ -367,8 +367,8 @@ namespace PelroTra.Views
 				PageNumber++;
 				// Probes the page after the one being shown. If it is empty, the increment is undone
 				// and the list does not change.
-				NextPageExist = RecipeSearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
-				if (NextPageExist.Count() > 0)
+				NextPage = RecipeSearchListPage.Skip((PageNumber - 1) * ScrollPageSize).Take(ScrollPageSize).ToList();
+				if (NextPage.Count() > 0)
 				{
 					// Steps forward once more to check whether a page exists beyond the new one,
 					// which decides whether Next stays enabled. PageNumber is decremented again

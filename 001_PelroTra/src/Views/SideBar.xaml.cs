@@ -18,13 +18,13 @@ namespace PelroTra.Views
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
             menuList = new List<Models.MasterPageItem>();
-            Models.MasterPageItem profile = new Models.MasterPageItem()
+            Models.MasterPageItem home = new Models.MasterPageItem()
             { id = 1, Title = "होम", Icon = "Home.png" };
-            Models.MasterPageItem orders = new Models.MasterPageItem()
+            Models.MasterPageItem bookmark = new Models.MasterPageItem()
             { id = 2, Title = "बुकमार्क", Icon = "BookmarkIcon.png" };
-            Models.MasterPageItem about = new Models.MasterPageItem()
+            Models.MasterPageItem rateUs = new Models.MasterPageItem()
             { id = 3, Title = "रेट करें", Icon = "RateUs.png" };
-            Models.MasterPageItem logout = new Models.MasterPageItem()
+            Models.MasterPageItem feedback = new Models.MasterPageItem()
             { id = 4, Title = "फीडबैक दें", Icon = "SendFeedback.png" };
             Models.MasterPageItem website = new Models.MasterPageItem()
             { id = 5, Title = "रेसिपी वेबसाइट", Icon = "Website.png" };
@@ -36,10 +36,10 @@ namespace PelroTra.Views
             { id = 8, Title = "अन्य एप्स", Icon = "OtherApp.png" };
             Models.MasterPageItem shareicon = new Models.MasterPageItem()
             { id = 9, Title = "ऐप शेयर करें", Icon = "ShareIcon.png" };
-            menuList.Add(profile);
-            menuList.Add(orders);
-            menuList.Add(about);
-            menuList.Add(logout);
+            menuList.Add(home);
+            menuList.Add(bookmark);
+            menuList.Add(rateUs);
+            menuList.Add(feedback);
             menuList.Add(website);
             menuList.Add(channel);
             menuList.Add(facebook);
