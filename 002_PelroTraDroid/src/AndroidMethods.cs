@@ -37,7 +37,7 @@ namespace PelroTra.Droid
             }
             else
             {
-                Toast.MakeText((MainActivity)Forms.Context, "Press back again to exit", ToastLength.Short).Show();
+                Toast.MakeText(Forms.Context, "Press back again to exit", ToastLength.Short).Show();
             }
 
             // Updated on every press, so the 2 second window always counts from the most recent

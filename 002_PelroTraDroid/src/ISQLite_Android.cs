@@ -112,14 +112,14 @@ namespace PelroTra.Droid
                 if (!IsCategoryExisting(getCategoryModelApi.Id))
                 {
                     Querysave = "INSERT INTO Category (Id,Name,Description,FeaturedImage) VALUES(@Id, @Name, @Description,@FeaturedImage);";
-                    int result = con.Execute(Querysave, getCategoryModelApi.Id, getCategoryModelApi.Name, getCategoryModelApi.Description, getCategoryModelApi.FeaturedImage);
+                    con.Execute(Querysave, getCategoryModelApi.Id, getCategoryModelApi.Name, getCategoryModelApi.Description, getCategoryModelApi.FeaturedImage);
                 }
                 else
                 {
                     // Parameters bind by position: Id, Name, Description, FeaturedImage, then the
                     // Id already placed in the WHERE text.
                     Querysave = "UPDATE Category SET  Id=@Id, Name=@Name, Description=@Description,FeaturedImage=@FeaturedImage WHERE Id='" + getCategoryModelApi.Id.ToString() + "'";
-                    int result = con.Execute(Querysave, getCategoryModelApi.Id, getCategoryModelApi.Name, getCategoryModelApi.Description, getCategoryModelApi.FeaturedImage);
+                    con.Execute(Querysave, getCategoryModelApi.Id, getCategoryModelApi.Name, getCategoryModelApi.Description, getCategoryModelApi.FeaturedImage);
                 }
 
                 return true;
@@ -135,8 +135,7 @@ namespace PelroTra.Droid
         public List<GetCategoryModel> GetCategory()
         {
             var Query = "SELECT * FROM Category;";
-            var data = con.Query<GetCategoryModel>(Query);
-            return data;
+            return con.Query<GetCategoryModel>(Query);
         }
 
         #endregion
@@ -148,15 +147,13 @@ namespace PelroTra.Droid
         public List<PostsByCategoryModel> GetPostByCategoryList(int category_id)
         {
             var Query = " SELECT * FROM PostsByCategory WHERE category_id =" + category_id.ToString() + ";";
-            var data = con.Query<PostsByCategoryModel>(Query);
-            return data;
+            return con.Query<PostsByCategoryModel>(Query);
         }
 
         public List<PostsByCategoryModel> GetPostByCategoryList()
         {
             var Query = " SELECT * FROM PostsByCategory;";
-            var data = con.Query<PostsByCategoryModel>(Query);
-            return data;
+            return con.Query<PostsByCategoryModel>(Query);
         }
 
 
@@ -205,7 +202,7 @@ namespace PelroTra.Droid
             try
             {
                 var Querysave = "INSERT INTO PostsByCategory (post_id,category_id,title,excerpt,featured_image,views_count,isBookmark)VALUES(@post_id, @category_id, @title,@excerpt,@featured_image,@views_count,@isBookmark);";
-                int result = con.Execute(Querysave, postsByCategoryModel.post_id, postsByCategoryModel.category_id, postsByCategoryModel.title.Trim(), postsByCategoryModel.excerpt.Trim(), postsByCategoryModel.featured_image.Trim(), postsByCategoryModel.views_count, postsByCategoryModel.isBookmark.Trim());
+                con.Execute(Querysave, postsByCategoryModel.post_id, postsByCategoryModel.category_id, postsByCategoryModel.title.Trim(), postsByCategoryModel.excerpt.Trim(), postsByCategoryModel.featured_image.Trim(), postsByCategoryModel.views_count, postsByCategoryModel.isBookmark.Trim());
                 return true;
             }
             catch (Exception)
@@ -224,7 +221,7 @@ namespace PelroTra.Droid
             try
             {
                 var Querysave = "UPDATE PostsByCategory SET post_id=@post_id, category_id=@category_id, title=@title,excerpt=@excerpt,featured_image=@featured_image,views_count=@views_count,isBookmark=@isBookmark WHERE id='" + postsByCategoryModel.id.ToString() + "'";
-                int result = con.Execute(Querysave, postsByCategoryModel.post_id, postsByCategoryModel.category_id, postsByCategoryModel.title.Trim(), postsByCategoryModel.excerpt.Trim(), postsByCategoryModel.featured_image.Trim(), postsByCategoryModel.views_count, postsByCategoryModel.isBookmark.Trim(), postsByCategoryModel.id);
+                con.Execute(Querysave, postsByCategoryModel.post_id, postsByCategoryModel.category_id, postsByCategoryModel.title.Trim(), postsByCategoryModel.excerpt.Trim(), postsByCategoryModel.featured_image.Trim(), postsByCategoryModel.views_count, postsByCategoryModel.isBookmark.Trim(), postsByCategoryModel.id);
                 return true;
             }
             catch (Exception)
@@ -242,7 +239,7 @@ namespace PelroTra.Droid
             try
             {
                 var Querysave = "UPDATE PostsByCategory SET isBookmark=@isBookmark WHERE id='" + id.ToString() + "'";
-                int result = con.Execute(Querysave, path);
+                con.Execute(Querysave, path);
                 return true;
             }
             catch (Exception)
@@ -308,7 +305,7 @@ namespace PelroTra.Droid
                     // does exist update
                     Querysave = "UPDATE Post SET tableName=@tableName,postId=@postId,title=@title,excerpt=@excerpt,content=@content,featured_Image=@featured_Image,viewsCount=@viewsCount,isBookmark=@isBookmark WHERE tableName=@tableName AND postId='" + getPostModel.postId.ToString() + "'";
                 }
-                int result = con.Execute(Querysave, getPostModel.tableName, getPostModel.postId, getPostModel.title, getPostModel.excerpt, getPostModel.content, getPostModel.featured_Image, getPostModel.viewsCount, getPostModel.isBookmark);
+                con.Execute(Querysave, getPostModel.tableName, getPostModel.postId, getPostModel.title, getPostModel.excerpt, getPostModel.content, getPostModel.featured_Image, getPostModel.viewsCount, getPostModel.isBookmark);
                 return true;
             }
             catch (Exception)
@@ -325,7 +322,7 @@ namespace PelroTra.Droid
             {
                 // Parameters bind in order: isBookmark first, then tableName.
                 var Querysave = "UPDATE Post SET isBookmark=@isBookmark WHERE tableName =@tableName AND  postId='" + postId.ToString() + "'";
-                int result = con.Execute(Querysave, isBookmark, tableName);
+                con.Execute(Querysave, isBookmark, tableName);
                 return true;
             }
             catch (Exception)
@@ -371,14 +368,14 @@ namespace PelroTra.Droid
                 if (!IsLatestPostExists(getLatestPostModel.latestPostId))
                 {
                     Querysave = "INSERT INTO LatestPost (latestPostId,title,excerpt,featuredImage,viewsCount,isBookmark)VALUES(@latestPostId,@title,@excerpt,@featuredImage,@viewsCount,@isBookmark);";
-                    int result = con.Execute(Querysave, getLatestPostModel.latestPostId, getLatestPostModel.title, getLatestPostModel.excerpt, getLatestPostModel.featuredImage, getLatestPostModel.viewsCount, getLatestPostModel.isBookmark);
+                    con.Execute(Querysave, getLatestPostModel.latestPostId, getLatestPostModel.title, getLatestPostModel.excerpt, getLatestPostModel.featuredImage, getLatestPostModel.viewsCount, getLatestPostModel.isBookmark);
                 }
                 else
                 {
                     // isBookmark is left out of the update so a user's bookmark survives a
                     // refresh; the extra isBookmark argument binds to no placeholder.
                     Querysave = "UPDATE LatestPost SET latestPostId=@latestPostId,title=@title,excerpt=@excerpt,featuredImage=@featuredImage,viewsCount=@viewsCount WHERE latestPostId='" + getLatestPostModel.latestPostId.ToString() + "'";
-                    int result = con.Execute(Querysave, getLatestPostModel.latestPostId, getLatestPostModel.title, getLatestPostModel.excerpt, getLatestPostModel.featuredImage, getLatestPostModel.viewsCount, getLatestPostModel.isBookmark);
+                    con.Execute(Querysave, getLatestPostModel.latestPostId, getLatestPostModel.title, getLatestPostModel.excerpt, getLatestPostModel.featuredImage, getLatestPostModel.viewsCount, getLatestPostModel.isBookmark);
                 }
 
                 return true;
@@ -397,7 +394,7 @@ namespace PelroTra.Droid
             {
                 // Matches the local id column, not latestPostId.
                 var Querysave = "UPDATE LatestPost SET isBookmark=@isBookmark WHERE id='" + id.ToString() + "'";
-                int result = con.Execute(Querysave, isBookmark);
+                con.Execute(Querysave, isBookmark);
                 return true;
             }
             catch (Exception)
@@ -410,8 +407,7 @@ namespace PelroTra.Droid
         public List<GetLatestPostModel> GetLatestPost()
         {
             var Query = "SELECT * FROM LatestPost;";
-            var data = con.Query<GetLatestPostModel>(Query);
-            return data;
+            return con.Query<GetLatestPostModel>(Query);
         }
         #endregion
 
@@ -460,7 +456,7 @@ namespace PelroTra.Droid
                 {
                     Querysave = "UPDATE Bookmark SET tableName=@tableName,recipeId=@recipeId,title=@title,excerpt=@excerpt,featuredImage=@featuredImage,isBookmark=@isBookmark WHERE tableName=@tableName AND recipeId=@recipeId";
                 }
-                int result = con.Execute(Querysave, bookmarkModel.tableName, bookmarkModel.recipeId, bookmarkModel.title, bookmarkModel.excerpt, bookmarkModel.featuredImage, bookmarkModel.isBookmark);
+                con.Execute(Querysave, bookmarkModel.tableName, bookmarkModel.recipeId, bookmarkModel.title, bookmarkModel.excerpt, bookmarkModel.featuredImage, bookmarkModel.isBookmark);
                 return true;
             }
             catch (Exception)
@@ -478,7 +474,7 @@ namespace PelroTra.Droid
             try
             {
                 var Querysave = "DELETE FROM Bookmark WHERE tableName=@tableName AND recipeId=@recipeId";
-                int result = con.Execute(Querysave, bookmarkModel.tableName, bookmarkModel.recipeId);
+                con.Execute(Querysave, bookmarkModel.tableName, bookmarkModel.recipeId);
                 return true;
             }
             catch (Exception)
@@ -491,9 +487,7 @@ namespace PelroTra.Droid
         public List<BookmarkModel> GetBookmark()
         {
             var Query = "SELECT * FROM Bookmark;";
-            var data = con.Query<BookmarkModel>(Query);
-
-            return data;
+            return con.Query<BookmarkModel>(Query);
         }
         #endregion
 
@@ -546,8 +540,7 @@ namespace PelroTra.Droid
         /// </summary>
         public int UpdateAppLike(Applike applike)
         {
-            var Query = "";
-            Query = "UPDATE applike SET likeCount=@LikeCount, isNeverShow=@IsNeverShow";
+            var Query = "UPDATE applike SET likeCount=@LikeCount, isNeverShow=@IsNeverShow";
             return con.Execute(Query, applike.LikeCount, applike.IsNeverShow);
         }
 
@@ -584,8 +577,7 @@ namespace PelroTra.Droid
         /// </summary>
         public int UpdateAppUpdate(AppUpdate appUpdate)
         {
-            var Query = "";
-            Query = "UPDATE appUpdate SET showDate=@ShowDate";
+            var Query = "UPDATE appUpdate SET showDate=@ShowDate";
             return con.Execute(Query, appUpdate.ShowDate);
         }
 

@@ -132,8 +132,7 @@ namespace PelroTra.Models
         /// </summary>
         public static async void MessageBox(string title, string message, string cancel)
         {
-            var ContentPage = Application.Current.MainPage;
-            await ContentPage.DisplayAlert(title, message, cancel).ConfigureAwait(false);
+            await Application.Current.MainPage.DisplayAlert(title, message, cancel).ConfigureAwait(false);
         }
 
         public static async void GetAndroidStoreAppVersion()
@@ -225,10 +224,9 @@ namespace PelroTra.Models
 
         public static void UpgradeDB()
         {
-            var v = GetDatabaseVersion();
             // Version 0 means either no version table or no version row, and both cases take the
             // 0-to-1 path.
-            if (v == 0)
+            if (GetDatabaseVersion() == 0)
             {
                 DBUpgrader.Upg0To1();
             }

@@ -29,8 +29,7 @@ namespace PelroTra.PelrotraApi
 				// Requests pages of 16, the same as CategoryViewModel.ScrollPageSize.
 				request.AddParameter("pagesize", 16);
 				var response = helper.GetResponse(client, request);
-				var myObject = JsonConvert.DeserializeObject<List<GetCategoryModelApi>>(response.Content);
-				return myObject;
+				return JsonConvert.DeserializeObject<List<GetCategoryModelApi>>(response.Content);
 			}
 			catch { }
 			return null;
@@ -48,8 +47,7 @@ namespace PelroTra.PelrotraApi
 				request.AddParameter("pageNum", pageNumber);
 				request.AddParameter("pagesize", 16);
 				var response = helper.GetResponse(client, request);
-				var myObject = JsonConvert.DeserializeObject<List<GetPostsByCategoryModelApi>>(response.Content);
-				return myObject;
+				return JsonConvert.DeserializeObject<List<GetPostsByCategoryModelApi>>(response.Content);
 			}
 			catch { }
 			return null;
@@ -65,8 +63,7 @@ namespace PelroTra.PelrotraApi
 				request.AddParameter("accesskey", ACCESS_KEY);
 				request.AddParameter("id", id);
 				var response = helper.GetResponse(client, request);
-				var myObject = JsonConvert.DeserializeObject<GetPostModelApi>(response.Content);
-				return myObject;
+				return JsonConvert.DeserializeObject<GetPostModelApi>(response.Content);
 			}
 			catch { }
 			return null;
@@ -84,8 +81,7 @@ namespace PelroTra.PelrotraApi
 				request.AddParameter("pagenum", pageNumber);
 				request.AddParameter("pagesize", 16);
 				var response = helper.GetResponse(client, request);
-				var myObject = JsonConvert.DeserializeObject<List<GetPostsLatestModelApi>>(response.Content);
-				return myObject;
+				return JsonConvert.DeserializeObject<List<GetPostsLatestModelApi>>(response.Content);
 			}
 			catch { }
 			return null;
@@ -113,10 +109,10 @@ namespace PelroTra.PelrotraApi
 					request.AddParameter("pagenum", pageNumber);
 					request.AddParameter("pagesize", 16);
 					var response = helper.GetResponsePostsLatestAfter(client, request);
-					var myObject = JsonConvert.DeserializeObject<List<GetPostsLatestModelApi>>(response.Content);
-					if (myObject!=null && myObject.Count>0)
+					var posts = JsonConvert.DeserializeObject<List<GetPostsLatestModelApi>>(response.Content);
+					if (posts!=null && posts.Count>0)
 					{
-						foreach (var post in myObject)
+						foreach (var post in posts)
 						{
 							var updatedGetPostsLatestModel = new GetLatestPostModel();
 							updatedGetPostsLatestModel.latestPostId = post.ID;
@@ -197,10 +193,10 @@ namespace PelroTra.PelrotraApi
 					request.AddParameter("pagenum", pageNumber);
 					request.AddParameter("pagesize", 16);
 					var response = helper.GetResponsePostsByCategoryAfter(client, request);
-					var myObject = JsonConvert.DeserializeObject<List<GetPostsByCategoryModelApi>>(response.Content);
-						if (myObject != null && myObject.Count > 0)
+					var posts = JsonConvert.DeserializeObject<List<GetPostsByCategoryModelApi>>(response.Content);
+						if (posts != null && posts.Count > 0)
 						{
-							foreach (var post in myObject)
+							foreach (var post in posts)
 							{
 								var updatedPostsByCategoryModel = new PostsByCategoryModel();
 								updatedPostsByCategoryModel.post_id = post.ID;

@@ -364,7 +364,7 @@ namespace PelroTra.Views
 
                     await Task.Run(async () =>
                     {
-                        BindData(); ;
+                        BindData();
                     });
                 }
             }
@@ -409,7 +409,7 @@ namespace PelroTra.Views
                     PageNumber -= 1;
                     await Task.Run(async () =>
                     {
-                        BindData(); ;
+                        BindData();
                     });
                 }
                 else

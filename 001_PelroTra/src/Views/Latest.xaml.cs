@@ -190,7 +190,7 @@ namespace PelroTra.Views
 
         public async Task<bool> PushRecipe(int id, int postId)
         {
-            if (await GetRecipeData(id, postId) == true)
+            if (await GetRecipeData(id, postId))
             {
                 ShowAd();
                 NavigateToPage(new RecipePage(Recipe, pageName, Global.LatestName));

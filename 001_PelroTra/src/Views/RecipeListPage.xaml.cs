@@ -214,8 +214,7 @@ namespace PelroTra.Views
         {
             PostsByCategoryModel post = RecipesList.FirstOrDefault(p => p.post_id == postId && p.id == id);
             pageName = post.title;
-            var n = new LoadScreen();
-            await PopupNavigation.Instance.PushAsync(n, true);
+            await PopupNavigation.Instance.PushAsync(new LoadScreen(), true);
             await PushRecipe(id, postId);
             Global.ClosePopup();
         }

@@ -148,12 +148,12 @@ namespace PelroTra.Views
 
         private void RecipeControl_OnBookmarkClick(object arg1, EventArgs arg2)
         {
-            var control = ((Image)arg1);
+            var control = (Image)arg1;
             int id = Convert.ToInt32(control.ClassId);
-            var post = RecipesListPage.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+            var post = RecipesListPage.FirstOrDefault(x => x.id == id);
             if (post.featured_image != null)
             {
-                var source = (control.Source as FileImageSource);
+                var source = control.Source as FileImageSource;
                 var bookmark = new BookmarkModel
                 {
                     tableName = Models.Global.PostByCatName,
@@ -176,12 +176,12 @@ namespace PelroTra.Views
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "PostsByCategory");
                     DependencyService.Get<ISQLite>().InsertBookmark(bookmark);
 
-                    var listPost = RecipesList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+                    var listPost = RecipesList.FirstOrDefault(x => x.id == id);
                     if (listPost != null)
                     {
                         listPost.isBookmark = bookmarkImageH;
                     }
-                    var globalPost = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+                    var globalPost = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
                     if (globalPost != null)
                     {
                         globalPost.isBookmark = bookmarkImageH;
@@ -196,12 +196,12 @@ namespace PelroTra.Views
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "PostsByCategory");
                     DependencyService.Get<ISQLite>().DeleteBookmark(bookmark);
 
-                    var listPost = RecipesList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+                    var listPost = RecipesList.FirstOrDefault(x => x.id == id);
                     if (listPost != null)
                     {
                         listPost.isBookmark = bookmarkImage;
                     }
-                    var globalPost = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == Convert.ToInt32(id));
+                    var globalPost = Models.Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
                     if (globalPost != null)
                     {
                         globalPost.isBookmark = bookmarkImage;
@@ -224,8 +224,7 @@ namespace PelroTra.Views
         {
             // When the recipe cannot be loaded from either source, the user gets a network message
             // and no page is pushed.
-            bool isPostRetrived = await GetRecipeData(id, postId);
-            if (isPostRetrived)
+            if (await GetRecipeData(id, postId))
             {
                 ShowAd();
                 await Navigation.PushAsync(new RecipePage(Recipe, pageName,Models.Global.PostByCatName));
@@ -246,8 +245,7 @@ namespace PelroTra.Views
                     RecipeApi = await Api.GetPost(postId);
                     // The image and bookmark state come from the shared category list rather than
                     // the service response.
-                    var list = Models.Global.PostsByCategoryList.Where(x => x.id == id && x.post_id == postId);
-                    var post = list.FirstOrDefault();
+                    var post = Models.Global.PostsByCategoryList.Where(x => x.id == id && x.post_id == postId).FirstOrDefault();
                     if (RecipeApi != null)
                     {
                         Recipe = new GetPostModel

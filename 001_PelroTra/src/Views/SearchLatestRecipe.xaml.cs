@@ -236,9 +236,7 @@ namespace PelroTra.Views
 
 		public async Task<bool> PushRecipe(int id, int postId)
 		{
-			bool isFind = await GetRecipeData(id, postId);
-			
-			if (isFind == true)
+			if (await GetRecipeData(id, postId))
 			{
 				// An interstitial ad is shown only when the recipe was found, just before
 				// navigating to it.
