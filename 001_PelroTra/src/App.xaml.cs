@@ -86,7 +86,7 @@ namespace PelroTra
         void UpgradeDB()
         {
             // Version 0 databases are upgraded before the like and update rows are read.
-            if (Models.Global.GetDatabaseVersion() < 1)
+            if (Models.Global.GetDatabaseVersion() < Models.Global.DATABASE_VERSION)
             {
                 Models.Global.UpgradeDB();
             }

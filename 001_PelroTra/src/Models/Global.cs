@@ -33,7 +33,7 @@ namespace PelroTra.Models
 
         public static Bookmark Bookmark;
 
-        #region Extnsion Method
+        #region Extension Method
         static public string GetStringBetween(this string token, string first, string second)
         {
             // Returns the text between the first occurrence of first and the next occurrence of

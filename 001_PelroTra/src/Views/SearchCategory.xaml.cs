@@ -63,7 +63,7 @@ namespace PelroTra.Views
                     PageNumber = 1;
                     // With 10 or fewer matches everything fits on page 1, so both buttons are
                     // disabled and shown with the dimmed images.
-                    if (PageNumber == 1 && CategorySearchListPage.Count <= 10)
+                    if (PageNumber == 1 && CategorySearchListPage.Count <= ScrollPageSize)
                     {
                         BackBtn.IsEnabled = false;
                         NextBtn.IsEnabled = false;
