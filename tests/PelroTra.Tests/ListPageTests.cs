@@ -12,7 +12,7 @@ using static PelroTra.Tests.UserActions;
 
 namespace PelroTra.Tests
 {
-    public class ListJobsTests
+    public class ListPageTests
     {
         [Fact]
         public void CategoryTabPagesAndOpensACategory()

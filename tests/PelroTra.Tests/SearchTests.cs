@@ -9,7 +9,7 @@ using static PelroTra.Tests.UserActions;
 
 namespace PelroTra.Tests
 {
-    public class SearchJobsTests
+    public class SearchTests
     {
         static void Type(Page page, string text) => Ui(() => page.FindByName<SearchBar>("searchBar").Text = text);
         static bool Shows(Page page, string grid) => Ui(() => page.FindByName<View>(grid).IsVisible);

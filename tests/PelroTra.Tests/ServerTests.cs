@@ -15,7 +15,7 @@ using static PelroTra.Tests.UserActions;
 
 namespace PelroTra.Tests
 {
-    public class ServerJobsTests
+    public class ServerTests
     {
         [Fact]
         public void RefreshAtStartStoresTheNewerPostsExceptOneWithoutImage()

@@ -14,7 +14,7 @@ using static PelroTra.Tests.UserActions;
 
 namespace PelroTra.Tests
 {
-    public class RecipeJobsTests
+    public class RecipePageTests
     {
         static RecipePage OpenLatest(int postId)
         {

@@ -12,7 +12,7 @@ using static PelroTra.Tests.UserActions;
 
 namespace PelroTra.Tests
 {
-    public class MenuJobsTests
+    public class MenuTests
     {
         [Fact]
         public void SideMenuOpensEachItsTarget()

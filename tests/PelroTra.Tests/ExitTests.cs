@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PelroTra.Tests
 {
-    public class ExitJobTests
+    public class ExitTests
     {
         /// <summary>
         /// The second back within 2 s kills the process, so it runs in a child process: the
