@@ -66,8 +66,6 @@ namespace PelroTra
 
         async void GetLatestPostByCategoryData()
         {
-            var latestPostId = Models.Global.RecipeList.FirstOrDefault()?.latestPostId ?? 0;
-
             //Get Latest Post by Category and store In Sqlite
             if (await Api.GetPostsByCategoryAfter())
             {
