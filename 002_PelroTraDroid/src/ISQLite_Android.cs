@@ -58,11 +58,11 @@ namespace PelroTra.Droid
             if (!File.Exists(Global.DbAndroidPath))
             {
                 // To Create Database
-                using (var ms = new FileStream(Global.DbAndroidPath, FileMode.Create, FileAccess.Write))
+                using (var dbFile = new FileStream(Global.DbAndroidPath, FileMode.Create, FileAccess.Write))
                 {
                     // To Read all the data from Asset Folder and Copy to Created Database file 
                     using (var asset = Forms.Context.Assets.Open(Global.DbName))
-                        asset.CopyTo(ms);
+                        asset.CopyTo(dbFile);
                 }
             }
             // To Make connection

@@ -56,10 +56,10 @@ namespace PelroTra.Controls
         /// </summary>
         static void ImageSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            RecipeControl ns = (RecipeControl)bindable;
+            RecipeControl control = (RecipeControl)bindable;
             // Downloaded photos are kept in the image cache for 90 days, so a changed picture
             // behind the same URL can keep showing until then.
-            ns.imageRecipe.Source = new UriImageSource()
+            control.imageRecipe.Source = new UriImageSource()
             {
                 Uri = new Uri(newValue.ToString()),
                 CachingEnabled = true,
@@ -75,9 +75,9 @@ namespace PelroTra.Controls
 
         static void ImageBookmarkSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            RecipeControl ns = (RecipeControl)bindable;
+            RecipeControl control = (RecipeControl)bindable;
             // The bookmark icon is a local file or resource name, not a URL.
-            ns.imgBookmark.Source = ImageSource.FromFile(newValue.ToString());
+            control.imgBookmark.Source = ImageSource.FromFile(newValue.ToString());
         }
 
         public string TitleText
@@ -90,8 +90,8 @@ namespace PelroTra.Controls
 
         static void TitleTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            RecipeControl lc = (RecipeControl)bindable;
-            lc.title.Text = newValue.ToString();
+            RecipeControl control = (RecipeControl)bindable;
+            control.title.Text = newValue.ToString();
         }
         public string DescText
         {
@@ -101,8 +101,8 @@ namespace PelroTra.Controls
 
         static void DescTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            RecipeControl lc = (RecipeControl)bindable;
-            lc.excerpt.Text = newValue.ToString();
+            RecipeControl control = (RecipeControl)bindable;
+            control.excerpt.Text = newValue.ToString();
         }
 
         public event Action<object, EventArgs> OnBookmarkClick;
@@ -118,9 +118,9 @@ namespace PelroTra.Controls
         /// </summary>
         async void ViewPost_Tapped(object sender, EventArgs e)
         {
-            var imageSender = (Grid)sender;
-            await imageSender.ScaleTo(1.2, 50);
-            await imageSender.ScaleTo(1, 50);
+            var grid = (Grid)sender;
+            await grid.ScaleTo(1.2, 50);
+            await grid.ScaleTo(1, 50);
             OnRecipeClick?.Invoke(_id, _postId);
         }
 

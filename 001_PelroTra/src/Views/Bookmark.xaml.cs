@@ -159,8 +159,8 @@ namespace PelroTra.Views
         /// </summary>
         private async void RecipeControl_OnBookmarkClick(object arg1, EventArgs arg2)
         {
-            var data = (Image)arg1;
-            int bookmarkId = Convert.ToInt32(data.ClassId);
+            var img = (Image)arg1;
+            int bookmarkId = Convert.ToInt32(img.ClassId);
             BookmarkModel model = bookmarkModels.FirstOrDefault(p => p.id == bookmarkId);
             int recipeId = model.recipeId;
 
@@ -170,7 +170,7 @@ namespace PelroTra.Views
                 // recipe. Only "LatestPost" and "PostsByCategory" are handled.
                 if(model.tableName == "LatestPost")
                 {
-                    data.Source = bookmarkImage;
+                    img.Source = bookmarkImage;
                     ToastMessage("Remove From Bookmark");
 
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, "Bookmark.png");
@@ -184,7 +184,7 @@ namespace PelroTra.Views
 
                 if (model.tableName == "PostsByCategory")
                 {
-                    data.Source = bookmarkImage;
+                    img.Source = bookmarkImage;
                     ToastMessage("Remove From Bookmark");
 
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(recipeId, "Bookmark.png");

@@ -62,59 +62,59 @@ namespace PelroTra.Views
 
         void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
-            var bm = new BookmarkModel();
+            var bookmark = new BookmarkModel();
             var img = (Image)sender;
             int id = Convert.ToInt32(img.ClassId);
-            var imagename = img.Source as FileImageSource;
+            var source = img.Source as FileImageSource;
             // The tapped image's Source file name is the only record of the current state:
             // "AddBookmark.png" means not yet saved, so the tap adds; any other name removes.
             if (Recipe.tableName == "LatestPost")
             {
-                bm.tableName = Global.LatestName;
+                bookmark.tableName = Global.LatestName;
             }
             if (Recipe.tableName == "PostsByCategory")
             {
-                bm.tableName = Global.PostByCatName;
+                bookmark.tableName = Global.PostByCatName;
             }
-            bm.recipeId = id;
-            bm.title = Recipe.title;
-            bm.excerpt = Recipe.excerpt;
-            bm.featuredImage = Recipe.featured_Image;
+            bookmark.recipeId = id;
+            bookmark.title = Recipe.title;
+            bookmark.excerpt = Recipe.excerpt;
+            bookmark.featuredImage = Recipe.featured_Image;
 
             if (Recipe.tableName == "LatestPost")
             {
                 // This comparison needs Source to be a FileImageSource; a Source set any other way
                 // leaves imagename null and the tap throws here.
-                if (imagename.File == addBookmarkImage)
+                if (source.File == addBookmarkImage)
                 {
                     BookmarkBtn.Source = addBookmarkImageH;
-                    bm.isBookmark = bookmarkImageH;
+                    bookmark.isBookmark = bookmarkImageH;
                     // Each branch writes the same flag to the source table, the shared post table,
                     // the bookmark table and both in-memory copies; changing one write without the
                     // others leaves them disagreeing.
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, bookmarkImageH);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "LatestPost");
-                    DependencyService.Get<ISQLite>().InsertBookmark(bm);
+                    DependencyService.Get<ISQLite>().InsertBookmark(bookmark);
                     ToastMessage("Added to Bookmark");
-                    var rel = Global.RecipeList.FirstOrDefault(x => x.id == id);
-                    if (rel != null)
+                    var record = Global.RecipeList.FirstOrDefault(x => x.id == id);
+                    if (record != null)
                     {
-                        rel.isBookmark = bookmarkImageH;
+                        record.isBookmark = bookmarkImageH;
                     }
                     Recipe.isBookmark = bookmarkImageH;
                 }
                 else
                 {
                     BookmarkBtn.Source = addBookmarkImage;
-                    bm.isBookmark = bookmarkImage;
+                    bookmark.isBookmark = bookmarkImage;
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(id, bookmarkImage);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "LatestPost");
-                    DependencyService.Get<ISQLite>().DeleteBookmark(bm);
+                    DependencyService.Get<ISQLite>().DeleteBookmark(bookmark);
                     ToastMessage("Remove from Bookmark");
-                    var rel = Global.RecipeList.FirstOrDefault(x => x.id == id);
-                    if (rel != null)
+                    var record = Global.RecipeList.FirstOrDefault(x => x.id == id);
+                    if (record != null)
                     {
-                        rel.isBookmark = bookmarkImage;
+                        record.isBookmark = bookmarkImage;
                     }
                     Recipe.isBookmark = bookmarkImage;
                 }
@@ -124,33 +124,33 @@ namespace PelroTra.Views
             // saving anything.
             if (Recipe.tableName == "PostsByCategory")
             {
-                if (imagename.File == addBookmarkImage)
+                if (source.File == addBookmarkImage)
                 {
                     BookmarkBtn.Source = addBookmarkImageH;
-                    bm.isBookmark = bookmarkImageH;
+                    bookmark.isBookmark = bookmarkImageH;
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImageH);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImageH, "PostsByCategory");
-                    DependencyService.Get<ISQLite>().InsertBookmark(bm);
+                    DependencyService.Get<ISQLite>().InsertBookmark(bookmark);
                     ToastMessage("Added to Bookmark");
-                    var rel = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
-                    if (rel != null)
+                    var record = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
+                    if (record != null)
                     {
-                        rel.isBookmark = bookmarkImageH;
+                        record.isBookmark = bookmarkImageH;
                     }
                     Recipe.isBookmark = bookmarkImageH;
                 }
                 else
                 {
                     BookmarkBtn.Source = addBookmarkImage;
-                    bm.isBookmark = bookmarkImage;
+                    bookmark.isBookmark = bookmarkImage;
                     DependencyService.Get<ISQLite>().UpdatePostbyBookmark(id, bookmarkImage);
                     DependencyService.Get<ISQLite>().UpdatePost(id, bookmarkImage, "PostsByCategory");
-                    DependencyService.Get<ISQLite>().DeleteBookmark(bm);
+                    DependencyService.Get<ISQLite>().DeleteBookmark(bookmark);
                     ToastMessage("Remove from Bookmark");
-                    var rel = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
-                    if (rel != null)
+                    var record = Global.PostsByCategoryList.FirstOrDefault(x => x.id == id);
+                    if (record != null)
                     {
-                        rel.isBookmark = bookmarkImage;
+                        record.isBookmark = bookmarkImage;
                     }
                     Recipe.isBookmark = bookmarkImage;
                 }

@@ -118,15 +118,15 @@ namespace PelroTra.Views
 
         private void RecipeControl_OnBookmarkClick(object arg1, EventArgs arg2)
         {
-            var arg = (Image)arg1;
-            int recipeId = Convert.ToInt32(arg.ClassId);
+            var img = (Image)arg1;
+            int recipeId = Convert.ToInt32(img.ClassId);
 
             // Only the current page is searched, so a bookmark tap matches only when its id is in
             // RecipeListPage, which BindData keeps in step with PageNumber.
             var recipe = RecipeListPage.FirstOrDefault(p => p.id == recipeId);
             if (recipe.featuredImage != null)
             {
-                FileImageSource source = (FileImageSource)arg.Source;
+                FileImageSource source = (FileImageSource)img.Source;
                 BookmarkModel bookmarkModel = new BookmarkModel()
                 {
                     tableName = Global.LatestName,
@@ -139,7 +139,7 @@ namespace PelroTra.Views
                 // is not yet bookmarked, so it is added; any other source removes it.
                 if (source.File == bookmarkImage)
                 {
-                    arg.Source = bookmarkImageH;
+                    img.Source = bookmarkImageH;
                     ToastMessage("Added to Bookmark");
                     bookmarkModel.isBookmark = bookmarkImageH;
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, bookmarkImageH);
@@ -153,7 +153,7 @@ namespace PelroTra.Views
                 }
                 else
                 {
-                    arg.Source = bookmarkImage;
+                    img.Source = bookmarkImage;
                     ToastMessage("Remove From Bookmark");
                     bookmarkModel.isBookmark = bookmarkImage;
                     DependencyService.Get<ISQLite>().UpdateLatestBookmark(recipeId, bookmarkImage);

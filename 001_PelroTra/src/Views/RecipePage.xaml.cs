@@ -18,7 +18,7 @@ namespace PelroTra.Views
         string data = null;
         string Name = null;
         string Table = null;
-        string youtubeid = null;
+        string foundYoutubeId = null;
         public RecipePage(GetPostModel getPostModel ,string name,string table)
         {
             InitializeComponent();
@@ -84,19 +84,19 @@ namespace PelroTra.Views
         {
             // The id is kept in a field, so once one pattern yields a non-empty id, later calls
             // return it without reading the new input.
-            if (string.IsNullOrEmpty(youtubeid))
+            if (string.IsNullOrEmpty(foundYoutubeId))
             {
-                youtubeid = Global.GetStringBetween(data, "embed/", "\"");
+                foundYoutubeId = Global.GetStringBetween(data, "embed/", "\"");
             }
-            if (string.IsNullOrEmpty(youtubeid))
+            if (string.IsNullOrEmpty(foundYoutubeId))
             {
-                youtubeid = Global.GetStringBetween(data, "embed/", "?");
+                foundYoutubeId = Global.GetStringBetween(data, "embed/", "?");
             }
-            if (string.IsNullOrEmpty(youtubeid))
+            if (string.IsNullOrEmpty(foundYoutubeId))
             {
-                youtubeid = Global.GetStringBetween(data, "/v/", "?");
+                foundYoutubeId = Global.GetStringBetween(data, "/v/", "?");
             }
-            return youtubeid;
+            return foundYoutubeId;
         }
         private void BtnMenu_Clicked(object sender, EventArgs e)
         {

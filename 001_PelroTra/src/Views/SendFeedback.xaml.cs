@@ -16,7 +16,7 @@ namespace PelroTra.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SendFeedback : PopupPage
     {
-        public bool Value;
+        public bool IsPosted;
         public string IpAddress;
 
         public SendFeedback()
@@ -36,7 +36,7 @@ namespace PelroTra.Views
             }
         }
 
-        public async Task<ApiProperty> load()
+        public async Task<ApiProperty> SendFeedbackText()
         {
             // Returns null for empty text, which the caller treats as a failure; Submit_Clicked
             // already checks this first.
@@ -65,7 +65,7 @@ namespace PelroTra.Views
                     feedback.IsVisible = false;
                     await PopupNavigation.Instance.PushAsync(new LoadScreen(), true);
                     GetLocalIPAddress();
-                    ApiProperty apiProperty = await load();
+                    ApiProperty apiProperty = await SendFeedbackText();
                     if (apiProperty != null)
                     {
                         // Success needs both Posted and no Error; a reply with result false and no
@@ -124,7 +124,7 @@ namespace PelroTra.Views
             {
                 JObject result = (JObject)JsonConvert.DeserializeObject(response.Content);
                 // The service reports success in a boolean "result" field.
-                Value = result["result"].Value<bool>();
+                IsPosted = result["result"].Value<bool>();
             }
             catch (Exception)
             {
@@ -132,7 +132,7 @@ namespace PelroTra.Views
                 // failure.
                 return null;
             }
-            return new ApiProperty { Posted = Value, Error = null };
+            return new ApiProperty { Posted = IsPosted, Error = null };
         }
 
         private void Close_Clicked(object sender, EventArgs e)
