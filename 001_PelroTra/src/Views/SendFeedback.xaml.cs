@@ -107,8 +107,9 @@ namespace PelroTra.Views
 
         public async Task<ApiProperty> Sendfeedback(string message, string appname, string IpAddress)
         {
-            var client = new RestClient(Environment.GetEnvironmentVariable("FEEDBACK_API_URL") ?? "https://feedback.example");
-            var request = new RestRequest((Environment.GetEnvironmentVariable("FEEDBACK_API_URL") ?? "https://feedback.example") + "/api/feedback");
+            var feedbackUrl = Environment.GetEnvironmentVariable("FEEDBACK_API_URL") ?? "https://feedback.example";
+            var client = new RestClient(feedbackUrl);
+            var request = new RestRequest(feedbackUrl + "/api/feedback");
             request.Method = Method.POST;
             request.AddParameter("secret", "<feedback-secret>");
             request.AddParameter("message", message);
