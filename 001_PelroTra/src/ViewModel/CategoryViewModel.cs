@@ -91,7 +91,7 @@ namespace PelroTra.ViewModel
 
 				if (NextPage.Count > 0)
 				{
-					// Builds the same slice as NextPageExist. The whole collection is replaced,
+					// Builds the same slice as NextPage. The whole collection is replaced,
 					// not mutated, so the setter raises PropertyChanged and the bound view
 					// reloads.
 					CategoryModels = new ObservableCollection<GetCategoryModel>(Global
